@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Projectile : MonoBehaviour
+{
+
+    [SerializeField] private float speed = 10f;
+    private bool flying = false;
+    private Unit owner;
+    private Vector3 targetPos;
+
+    public void Setup(Vector3 targetPos, Unit owner)
+    {
+        this.targetPos = new Vector3(targetPos.x, targetPos.y, targetPos.z);
+        this.owner = owner;
+        flying = true;
+        // The projectile expires after six seconds even if still flying.
+        Destroy(gameObject, 6f);
+    }
+
+    void Update()
+    {
+        if (flying)
+        {
+            // MoveTowards steps a fixed distance each frame, not scaled by time, so flight time
+            // depends on frame rate.
+            transform.position = Vector3.MoveTowards(transform.position, targetPos, speed);
+            // Exact equality holds because MoveTowards lands on the target once within one step.
+            if (transform.position == targetPos)
+            {
+                flying = false;
+                owner.ProjectileHit();
+            }
+        }
+    }
+
+}
