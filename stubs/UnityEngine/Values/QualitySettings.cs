@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine.QualitySettings, ShadowQuality and AnisotropicFiltering: the quality levels and options, holding their values.
+using System;
+
+namespace UnityEngine
+{
+    public enum ShadowQuality
+    {
+        Disable = 0,
+        HardOnly = 1,
+        All = 2,
+    }
+
+    public enum AnisotropicFiltering
+    {
+        Disable = 0,
+        Enable = 1,
+        ForceEnable = 2,
+    }
+
+    public static class QualitySettings
+    {
+        private static readonly string[] levelNames = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        private static int level = levelNames.Length - 1;
+
+        public static string[] names => (string[])levelNames.Clone();
+
+        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) =>
+            level = Math.Clamp(index, 0, levelNames.Length - 1);
+
+        public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
+        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
+        public static int antiAliasing { get; set; } = 0;
+        public static int vSyncCount { get; set; } = 1;
+        public static int masterTextureLimit { get; set; } = 0;
+    }
+}
