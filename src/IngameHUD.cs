@@ -163,7 +163,7 @@ public class IngameHUD : MonoBehaviour
             {
                 HUDUnitElement elem = Instantiate(unitInfoPanelOwnPrefab, unitInfoPanelsOwn.transform);
                 elem.Setup(unit, player);
-                elem.SetColor(BoardHighlighting.GetColor(BOARD_HIGHLIGHT_TYPE.ALLY_UNIT));
+                elem.SetColor(BoardHighlighting.GetColor((int)BOARD_HIGHLIGHT_TYPE.ALLY_UNIT));
                 unitInfoPanelList.Add(elem);
                 //Used to hide all panels on first opening
                 elem.Show(false);
@@ -174,7 +174,7 @@ public class IngameHUD : MonoBehaviour
                 unitInfoPanelsOthers.GetComponentInChildren<TextMeshProUGUI>().text = GameManager.GetPlayerInstance(unit.owner).playerName;
                 HUDUnitElement elem = Instantiate(unitInfoPanelOtherPrefab, unitInfoPanelsOthers.transform);
                 elem.Setup(unit, GameManager.GetPlayerInstance(unit.owner));
-                elem.SetColor(BoardHighlighting.GetColor(BOARD_HIGHLIGHT_TYPE.ENEMY_UNIT));
+                elem.SetColor(BoardHighlighting.GetColor((int)BOARD_HIGHLIGHT_TYPE.ENEMY_UNIT));
                 unitInfoPanelList.Add(elem);
                 if (otherPlayerNameText != null)
                 {
@@ -555,7 +555,7 @@ public class IngameHUD : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        Enemy[] enemies = unit.GetEnemiesInSight();
+        Enemy[] enemies = unit.GetEnemiesInSight().OfType<Enemy>().ToArray();
 
         foreach (Enemy en in enemies)
         {
@@ -647,7 +647,7 @@ public class IngameHUD : MonoBehaviour
     {
         // Ping 0 closes the wheel without pinging.
         if (pingType != 0)
-            player.PingTile(pingType-1);
+            player.PingTile(pingType);
         Debug.Log("action" + pingType);
         ShowPingWheel(false);
     }

@@ -13,7 +13,7 @@ public class WindowEscape : Window
 
     void Start()
     {
-        type = WINDOW_TYPE.ESCMENU;
+        type = WINDOW_TYPE.ESCAPEMENU;
     }
 
     public void CloseMenu()

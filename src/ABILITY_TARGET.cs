@@ -1,0 +1,6 @@
+public enum ABILITY_TARGET
+{
+    TILE,
+    UNIT,
+    ATTACK
+}

@@ -1,0 +1,6 @@
+public enum ActionPanelState
+{
+    ATTACK,
+    ABILITY,
+    COMBO
+}

@@ -1,0 +1,6 @@
+public enum COVER_STATE
+{
+    NONE,
+    LOW,
+    HIGH
+}

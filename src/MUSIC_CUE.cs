@@ -1,0 +1,6 @@
+public enum MUSIC_CUE
+{
+    MENU,
+    EXPLORE,
+    BATTLE
+}

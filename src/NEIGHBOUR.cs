@@ -1,0 +1,9 @@
+public enum NEIGHBOUR
+{
+    TOP,
+    RIGTH,
+    DOWN,
+    LEFT,
+    OVER,
+    UNDER
+}

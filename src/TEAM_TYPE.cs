@@ -1,0 +1,5 @@
+public enum TEAM_TYPE
+{
+    PLAYER,
+    KI
+}

@@ -1,0 +1,6 @@
+public enum WEAPON_RANGE
+{
+    SHORT,
+    MEDIUM,
+    LONG
+}

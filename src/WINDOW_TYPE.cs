@@ -1,0 +1,6 @@
+public enum WINDOW_TYPE
+{
+    DEFAULT,
+    ESCAPEMENU,
+    SETTINGS
+}
