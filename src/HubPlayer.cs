@@ -136,7 +136,7 @@ public class HubPlayer : BasePlayer
     [PunRPC]
     private void RpcRemoveCharacter(int type)
     {
-        HubManager.Instance.RemoveFeedbackForPick(type);
+        HubManager.Instance.RemoveFeedbackForPick(type, playerNumber);
         RemoveCharacter((UNIT_TYPE)type);
         this.GetComponent<IngamePlayer>().RemoveCharacter((UNIT_TYPE)type);
         HubManager.Instance.SetPlayerState(this, isReady, Characters.Count);
