@@ -14,11 +14,7 @@ public class Settings
     public TextureQuality textureQuality = 0;
     public AntiAlias antiAlias = AntiAlias.EIGHTX;
 
-    /// <summary>
-    /// Internal, unlike the other fields, so the serializer may not store it and the quality may
-    /// reset to 2 on load.
-    /// </summary>
-    internal int quality = 2;
+    public int quality = 2;
     public int resolutionX = 1920;
     public int resolutionY = 1080;
     public bool fullScreen = true;

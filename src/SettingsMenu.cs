@@ -189,6 +189,9 @@ public class SettingsMenu : Window
         else settings = new Settings();
 
         antialiasing.value = GetAliasing();
+        textureQuality.value = (int)settings.textureQuality;
+        shadows.value = settings.shadows;
+        vSync.isOn = settings.vSync;
         // Applying the loaded value saves immediately, so the first load already writes the file
         // even if no key existed.
         SetAntialiasing(GetAliasing());
@@ -260,14 +263,11 @@ public class SettingsMenu : Window
         resolution.RefreshShownValue();
     }
 
-    /// <summary>
-    /// Unlike the other setters this does not save, so the quality persists only when a later
-    /// change writes the file.
-    /// </summary>
     public void ChangeQualitySetting(int index)
     {
         QualitySettings.SetQualityLevel(index);
         settings.quality = index;
+        SaveSettingsToDisk();
     }
 
     /// <summary>
@@ -323,6 +323,7 @@ public class SettingsMenu : Window
         {
             case 0:
                 settings.antiAliasing = false;
+                settings.antiAlias = Settings.AntiAlias.OFF;
                 QualitySettings.antiAliasing = 0;
                 break;
             case 1:
@@ -345,28 +346,8 @@ public class SettingsMenu : Window
     }
     public void SetTextureQuality(int option)
     {
-        switch (option)
-        {
-            case 0:
-                settings.antiAliasing = false;
-                QualitySettings.antiAliasing = 0;
-                break;
-            case 1:
-                settings.antiAliasing = true;
-                settings.textureQuality = Settings.TextureQuality.HALF;
-                QualitySettings.masterTextureLimit = 2;
-                break;
-            case 2:
-                settings.antiAliasing = true;
-                settings.antiAlias = Settings.AntiAlias.FOURX;
-                QualitySettings.antiAliasing = 4;
-                break;
-            case 3:
-                settings.antiAliasing = true;
-                settings.antiAlias = Settings.AntiAlias.EIGHTX;
-                QualitySettings.antiAliasing = 8;
-                break;
-        }
+        settings.textureQuality = (Settings.TextureQuality)option;
+        QualitySettings.masterTextureLimit = option;
         SaveSettingsToDisk();
     }
     public void SetTextureQuality(bool option)
