@@ -47,7 +47,7 @@ public class NathanUnit : Unit
 
         RaycastHit hit = new RaycastHit();
 
-        if (Physics.Linecast(ownUnitTransform, targetUnitTransform, out hit, environmentMask, QueryTriggerInteraction.Collide) && hit.collider != null && hit.collider.gameObject != null && tile != hit.collider.gameObject)
+        if (Physics.Linecast(ownUnitTransform, targetUnitTransform, out hit, environmentMask, QueryTriggerInteraction.Collide) && hit.collider != null && hit.collider.gameObject != null && tile.gameObject != hit.collider.gameObject)
         {
             if (tile.Height - tile.BaseHeight != 1)
                 visibility = false;

@@ -60,7 +60,7 @@ public class PriestEnemy : Enemy
         else
         {
             StartCoroutine(SummonAlly(nextFreeTile));
-            currentCooldown = 2;
+            currentCooldown = abilityCooldown;
             return true;
         }
     }

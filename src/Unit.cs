@@ -321,6 +321,7 @@ public class Unit : MonoBehaviourPunCallbacks
         comboStack = 0;
         isPerformingCombo = false;
 
+        currentMobility = mobility;
         // Enemies skip the HUD update and the mobility reset below.
         if (type == UNIT_TYPE.ENEMY)
             return;
@@ -395,7 +396,7 @@ public class Unit : MonoBehaviourPunCallbacks
         foreach (Tile tile in newTiles) {
             // The unit's own tile is kept even if it fails the walkability check, because the unit
             // itself occupies it.
-            if (tile != null && tile.coordinates == coords)
+            if (tile != null && tile.coordinates.SequenceEqual(coords))
                 reachableTiles.Add(tile);
             else if (tile.isWalkable())
                 reachableTiles.Add(tile);
@@ -601,11 +602,12 @@ public class Unit : MonoBehaviourPunCallbacks
         if (preVantagePos == null)
             return;
 
-        base.gameObject.transform.position = preVantagePos.position;
-        base.gameObject.transform.rotation = preVantagePos.rotation;
+        base.gameObject.transform.position = preVantagePos.Value;
+        base.gameObject.transform.rotation = preVantageRot;
     }
 
-    Transform preVantagePos;
+    Vector3? preVantagePos;
+    Quaternion preVantageRot;
     void StartWeaponAttack (bool attackHits, bool attackCrits, int damageDone) {
         if (currentTarget == null || currentTarget.GetResolve()[0] <= 0) {
             ResetAttack();
@@ -615,7 +617,8 @@ public class Unit : MonoBehaviourPunCallbacks
 
         IngameHUD.instance.LockControls(true);
 
-        preVantagePos = this.gameObject.transform;
+        preVantagePos = this.gameObject.transform.position;
+        preVantageRot = this.gameObject.transform.rotation;
         currentAttackHits = attackHits;
         currentAttackCrits = attackCrits;
         currentAttackDamage = damageDone;
@@ -625,7 +628,7 @@ public class Unit : MonoBehaviourPunCallbacks
         // Vantage codes 1 to 4 step one tile along +y, +x, -y and -x. The side-step animation is
         // picked from which side of the shooter the target lies on.
         if (currentTargetVantage != 0) {
-            int[] newCoords = coords;
+            int[] newCoords = (int[])coords.Clone();
             switch(currentTargetVantage) {
                 case 1:
                     newCoords[1] += 1;
@@ -846,7 +849,7 @@ public class Unit : MonoBehaviourPunCallbacks
 
         if (type != UNIT_TYPE.ENEMY) {
             if (currentTarget.comboStack > 1)
-                currentCrit += comboCritBonus * (comboStack - 1);
+                currentCrit += comboCritBonus * (currentTarget.comboStack - 1);
         }
 
         int roll = UnityEngine.Random.Range(1, 100);
@@ -934,7 +937,7 @@ public class Unit : MonoBehaviourPunCallbacks
         int toCrit = GetModifiedAttributes().critChance;
 
         if (currentTarget.comboStack > 1)
-            toCrit += comboDamageBonus * (comboStack - 1);
+            toCrit += comboCritBonus * (currentTarget.comboStack - 1);
 
         // Flanking from the current tile adds 20 crit.
         if (GetTargetFlanked(currentTarget, coords))
@@ -1156,8 +1159,8 @@ public class Unit : MonoBehaviourPunCallbacks
         // Reset Sight
         foreach(Tile tile in Board.GetTilesInCrossRange3D(coords, visionRange)) {
             // Check if you discovered an ambushing enemy
-            if (tile.gameObject.layer >= 13)
-                enemyHasLOS = EngageEnemy(tile);
+            if (tile.gameObject.layer >= 13 && EngageEnemy(tile))
+                enemyHasLOS = true;
 
             if (CheckTileVisibility(tile)) {
                 UnitManager.instance.AddTileVision(tile);
@@ -1207,7 +1210,7 @@ public class Unit : MonoBehaviourPunCallbacks
         RaycastHit c;
         
         if (Physics.Linecast(start, end, out c, environmentMask, QueryTriggerInteraction.Ignore)) {
-            if (c.collider != null && c.collider.gameObject != null && tile != c.collider.gameObject) {
+            if (c.collider != null && c.collider.gameObject != null && tile.gameObject != c.collider.gameObject) {
                 // Set high obstruction check to false when sight is obstructable by higher sight, used for changes in height level
                 if (tile.Height - tile.BaseHeight != 1)    
                     visibleTile = false;
@@ -1603,7 +1606,7 @@ public class Unit : MonoBehaviourPunCallbacks
                                 currentTarget.GetCoverBonus(),
                                 Mathf.Abs(currentTarget.GetModifiedAttributes().dodge - currentTarget.dodge),
                                 comboDamageBonus,
-                                attributes.weaponDamageMax,
+                                attributes.weaponDamageMax - weaponDamageMax,
                                 0,
                                 GetCritModifier(),
                                 flankingCritBonus);
@@ -1623,8 +1626,9 @@ public class Unit : MonoBehaviourPunCallbacks
 
         // A non-stackable effect already in the list is removed before it is added, so it appears
         // only once.
-        if (!effect.IsStackable && effects.Contains(effect)) {
-            RemoveEffect(effect);
+        StatusEffect old = effects.Find(e => e.EffectName == effect.EffectName);
+        if (!effect.IsStackable && old != null) {
+            RemoveEffect(old);
         }
             
         effects.Add(effect);

@@ -645,7 +645,7 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
     public int GetDeadSquadMembers()
     {
         int deadSquadMembers = 0;
-        foreach (Unit unit in GetAllUnits())
+        foreach (Unit unit in GetAllPlayerUnits())
         {
             if (unit.GetResolve()[0] <= 0)
             {
