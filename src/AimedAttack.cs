@@ -13,8 +13,7 @@ public class AimedAttack : AimedAbilityTarget {
         }
 
         this.targetTiles = new List<Tile>();
-        // Unlike the base class, the height coordinate is not scaled here.
-        Vector3Int gridPos = new Vector3Int(pos[0], pos[2], pos[1]);
+        Vector3Int gridPos = new Vector3Int(pos[0], pos[2]*4, pos[1]);
         this.parentBounds = new Bounds();
         this.parentBounds.center = gridPos;
         this.parentBounds.size = new Vector3(range, 1, range);

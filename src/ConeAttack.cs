@@ -14,8 +14,8 @@ public class ConeAttack : AimedAbilityTarget {
         Cursor.visible = false;
 
         this.targetTiles = new List<Tile>();
-        // Half a unit up and unscaled; the range is not used, because the cone never moves.
-        Vector3 gridPos = new Vector3(pos[0] , pos[2] + 0.5f, pos[1]);
+        // Half a unit up; the range is not used, because the cone never moves.
+        Vector3 gridPos = new Vector3(pos[0] , pos[2]*4 + 0.5f, pos[1]);
 
         GetComponent<Rigidbody>().MovePosition(gridPos) ;
         this.damage = damage;

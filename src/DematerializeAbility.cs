@@ -16,6 +16,7 @@ public class DematerializeAbility : CustomAbility, IAbility
 
     public override void Reset(Unit ownUnit)
     {
+        base.Reset(ownUnit);
         ownUnit.isWaitingForInput = false;
     }
 
@@ -50,7 +51,7 @@ public class DematerializeAbility : CustomAbility, IAbility
             return false;
 
         ownUnit.GetComponent<LilithUnit>().ClearBridges();
-        
+        Reset(ownUnit);
         return true;
     }
 }

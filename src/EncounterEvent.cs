@@ -5,7 +5,7 @@ public class EncounterEvent : LevelEvent
     /// <summary>
     /// Encounters always hide the HUD and pan to this object, then pan back afterwards.
     /// </summary>
-    void Start()
+    void Awake()
     {
         hideHUD = true;
         panBack = true;

@@ -121,7 +121,7 @@ public class Enemy : Unit
         if (encounterEvent)
         {
             EncounterEvent instance = Instantiate(encounterEvent, this.transform);
-            instance.panToPosition = this.transform.position;
+            instance.panToPosition = new Vector3(coords[0], coords[2], coords[1]);
             instance.TriggerEvent();
         }
 

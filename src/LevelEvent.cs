@@ -119,11 +119,13 @@ public class LevelEvent : MonoBehaviour
 
 
     /// <summary>
-    /// Shared end path for the natural finish and the skip; it can run a second time, which would
-    /// complete the objective again.
+    /// Shared end path for the natural finish and the skip; it runs once.
     /// </summary>
     public void CancelEvent()
     {
+        if (eventEnded) return;
+        eventEnded = true;
+        if (IngameHUD.instance.currentEvent == this) IngameHUD.instance.currentEvent = null;
         IngameHUD.instance.initialized = true;
         if (completesObjective != null)
             completesObjective.SetCompleted();
@@ -134,8 +136,8 @@ public class LevelEvent : MonoBehaviour
         // the line currently shown is not rerun.
         while (currentDialogue + 1 < dialogue.Length)
         {
-            dialogue[currentDialogue].CustomCode();
             currentDialogue++;
+            dialogue[currentDialogue].CustomCode();
         }
 
         if(panBack)

@@ -25,11 +25,11 @@ public class LilithUnit : Unit
     }
 
     /// <summary>
-    /// Returns one more than the free slots; e.g. with no bridges built this is 4.
+    /// Returns the free slots; e.g. with no bridges built this is 3.
     /// </summary>
     public int GetBridgeCapacity()
     {
-        return bridgeLimit - currentBridge + 1 ;
+        return bridgeLimit - currentBridge;
     }
 
     /// <summary>

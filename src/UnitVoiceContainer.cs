@@ -29,9 +29,8 @@ public class UnitVoiceContainer : ScriptableObject
                 return selection;
             case VOCAL_CUE.MOVE:
                 return movement;
-            // The jump cue plays the movement line. There is no separate jump entry returned here.
             case VOCAL_CUE.JUMP:
-                return movement;
+                return jump;
             case VOCAL_CUE.DETECT:
                 return detection;
             case VOCAL_CUE.GATING:
