@@ -20,5 +20,12 @@ public static class Program
     /// </summary>
     public static void Setup()
     {
+        Engine.RegisterScene("Intro", MenuScenes.BuildIntro);
+        Engine.RegisterScene("Mainmenu", MenuScenes.BuildMainmenu);
+        Engine.RegisterScene("Hub", HubScene.Build);
+        Engine.RegisterScene("Mission", MissionScene.Build);
+        MenuScenes.RegisterResources();
+        HubScene.RegisterResources();
+        MissionScene.RegisterResources();
     }
 }

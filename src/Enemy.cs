@@ -57,6 +57,7 @@ public class Enemy : Unit
         int[] startCoords = { (int)myTransform.position.x, (int)myTransform.position.z, height };
 
         turnStartPos = startCoords;
+        Board.GetTileAtCoordinate(startCoords).unit = this;
 
         currentMobility = mobility;
 

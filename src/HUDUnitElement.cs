@@ -94,7 +94,7 @@ public class HUDUnitElement : UnitInfoElement
     public void AddEffect(StatusEffect effect)
     {
         GameObject effectObj = Instantiate(statusEffectPrefab, statusEffectBar.gameObject.transform);
-        effectObj.GetComponentInChildren<Image>().sprite = effect.Sprite;
+        effectObj.GetComponentInChildren<Image>(true).sprite = effect.Sprite;
         effectObj.GetComponent<Tooltip>().Setup(effect.EffectName, effect.Description);
     }
 
@@ -119,7 +119,7 @@ public class HUDUnitElement : UnitInfoElement
         foreach(StatusEffect effect in unit.Effects)
         {
             GameObject effectObj = Instantiate(statusEffectPrefab, statusEffectBar.gameObject.transform);
-            effectObj.GetComponentInChildren<Image>().sprite = effect.Sprite;
+            effectObj.GetComponentInChildren<Image>(true).sprite = effect.Sprite;
             effectObj.GetComponent<Tooltip>().Setup(effect.EffectName, effect.Description);
         }
     }

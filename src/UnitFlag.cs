@@ -91,7 +91,7 @@ public class UnitFlag : UnitInfoElement
 
             // Each icon is forced to a 0.33 by 0.33 size to fit the world-space bar.
             sect.GetComponent<RectTransform>().sizeDelta = new Vector2( 0.33f, 0.33f );
-            sect.GetComponentInChildren<Image>().sprite = effect.Sprite;
+            sect.GetComponentInChildren<Image>(true).sprite = effect.Sprite;
             sect.GetComponent<Tooltip>().Setup( effect.EffectName, effect.Description );
         }
     }
