@@ -26,6 +26,8 @@ public class SettingsMenu : Window
     private Dropdown shadows = null;
     [SerializeField]
     private ToggleController vSync = null;
+    [SerializeField]
+    private ToggleController anisotropicFiltering = null;
 
     //audio
     [SerializeField]
@@ -192,6 +194,8 @@ public class SettingsMenu : Window
         textureQuality.value = (int)settings.textureQuality;
         shadows.value = settings.shadows;
         vSync.isOn = settings.vSync;
+        anisotropicFiltering.isOn = settings.anisotropicFiltering;
+        screenSize.value = settings.fullScreen ? 0 : settings.borderlessWindow ? 1 : 2;
         // Applying the loaded value saves immediately, so the first load already writes the file
         // even if no key existed.
         SetAntialiasing(GetAliasing());
@@ -234,13 +238,13 @@ public class SettingsMenu : Window
 
         graphicsQuality.AddOptions(optionDatas);
         graphicsQuality.RefreshShownValue();
-        graphicsQuality.value = QualitySettings.GetQualityLevel();
+        graphicsQuality.value = settings.quality;
         graphicsQuality.RefreshShownValue();
     }
 
     /// <summary>
-    /// The current resolution is found by matching display text; with no match the dropdown keeps
-    /// its previous index.
+    /// The saved resolution is selected (its change event applies it); with no match the dropdown
+    /// keeps its previous index.
     /// </summary>
     private void SetupResolutions()
     {
@@ -254,7 +258,7 @@ public class SettingsMenu : Window
         resolution.RefreshShownValue();
         for (int i = 0; i < resolution.options.Count; i++)
         {
-            if (Screen.currentResolution.ToString() == resolution.options[i].text)
+            if (Screen.resolutions[i].width == settings.resolutionX && Screen.resolutions[i].height == settings.resolutionY)
             {
                 resolution.value = i;
                 break;
@@ -288,6 +292,7 @@ public class SettingsMenu : Window
         }
         Screen.fullScreen = fullscreen;
         settings.fullScreen = fullscreen;
+        settings.borderlessWindow = index == 1;
         SaveSettingsToDisk();
     }
 
