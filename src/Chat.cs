@@ -51,7 +51,7 @@ public class Chat : MonoBehaviourPunCallbacks
             return;
         }
 
-        // Counts down once only. After it hides the chat, active stays false and the timer stops.
+        // Counts down until the chat hides; a new message shows it and starts the count again.
         timer -= Time.deltaTime;
 
         if (timer < 0)
@@ -121,9 +121,13 @@ public class Chat : MonoBehaviourPunCallbacks
 
     private void ShowChat()
     {
+        content.SetActive(true);
+        timer = secondsUntilHide;
+        active = true;
     }
 
     private void HideChat()
     {
+        content.SetActive(false);
     }
 }
