@@ -86,7 +86,6 @@ public class IngamePlayer : BasePlayer
 
         Setup();
 
-        GameManager.Instance.SetReady(this);
         if (FindObjectOfType<CameraController>())
         {
             cameraControls = FindObjectOfType<CameraController>();
@@ -95,6 +94,7 @@ public class IngamePlayer : BasePlayer
         {
             print("CameraMovement not found");
         }
+        GameManager.Instance.SetReady(this);
     }
     private void Update()
     {

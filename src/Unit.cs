@@ -771,11 +771,12 @@ public class Unit : MonoBehaviourPunCallbacks
             // While members remain queued, only the master client starts the next shot, so every
             // client avoids launching it. The stack drops by one per finished attack on every
             // client.
-            if (currentTarget?.comboUnits?.Count > 0) {
+            Unit target = currentTarget;
+            if (target?.comboUnits?.Count > 0) {
                 if (PhotonNetwork.IsMasterClient) {
                     StartComboCurrent();
                 }
-                currentTarget.comboStack--;
+                target.comboStack--;
             }
             else {
                 // When no members are left, the surviving enemy target leaves its combo-targeted
@@ -1484,6 +1485,7 @@ public class Unit : MonoBehaviourPunCallbacks
             if (type != UNIT_TYPE.ENEMY) {
                 // Every tile step rechecks vision for player units. Spotting a new enemy cuts the
                 // path short.
+                coords = currentStandingTile.coordinates;
                 bool enemyDiscovered = CheckVisibility();
                 
                 if (enemyDiscovered) {
