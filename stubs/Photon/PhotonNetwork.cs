@@ -1,5 +1,6 @@
 // Stand-in for Photon PUN's PhotonNetwork: a one-client game server in this process (connect, one-player rooms, scene loading, networked instantiate); callbacks arrive on the frame loop.
 using System;
+using System.Collections.Generic;
 using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,8 +18,8 @@ namespace Photon.Pun
         private static Room room;
         private static int lastSceneViewId;
         private static int lastPlayerViewId;
+        private static readonly List<GameObject> spawned = new List<GameObject>();
 
-        public static string GameVersion { get; set; } = "";
         public static bool AutomaticallySyncScene { get; set; }
         public static Player LocalPlayer { get; private set; } = new Player(-1, "", true);
 
@@ -29,13 +30,10 @@ namespace Photon.Pun
         }
 
         public static bool IsConnected => connected;
-        public static bool IsConnectedAndReady => connected;
         public static bool InRoom => room != null;
         public static Room CurrentRoom => room;
         public static bool IsMasterClient => room != null && room.MasterClientId == LocalPlayer.ActorNumber;
         public static Player MasterClient => room?.GetPlayer(room.MasterClientId);
-        public static Player[] PlayerList => room == null ? new Player[0] : new[] { LocalPlayer };
-        public static Player[] PlayerListOthers => new Player[0];
 
         // Forgets connection, room and view ids and drops callbacks not yet delivered (for tests and restarts).
         public static void Reset()
@@ -46,7 +44,7 @@ namespace Photon.Pun
             room = null;
             lastSceneViewId = 0;
             lastPlayerViewId = 0;
-            GameVersion = "";
+            spawned.Clear();
             AutomaticallySyncScene = false;
             LocalPlayer = new Player(-1, "", true);
         }
@@ -73,26 +71,23 @@ namespace Photon.Pun
             if (!connected && !connecting) return;
             Later(() =>
             {
-                bool wasInRoom = room != null;
                 LeaveRoomNow();
                 connecting = false;
                 connected = false;
-                if (wasInRoom) Callbacks(cb => cb.OnLeftRoom());
-                Callbacks(cb => cb.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
             });
         }
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null, string[] expectedUsers = null) =>
-            EnterRoom("CreateRoom", roomName, roomOptions, true);
+            EnterRoom("CreateRoom", roomName, roomOptions);
 
         public static bool JoinRoom(string roomName, string[] expectedUsers = null) =>
-            EnterRoom("JoinRoom", roomName, null, false);
+            EnterRoom("JoinRoom", roomName, null);
 
         public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby, string[] expectedUsers = null) =>
-            EnterRoom("JoinOrCreateRoom", roomName, roomOptions, true);
+            EnterRoom("JoinOrCreateRoom", roomName, roomOptions);
 
         // Every room holds only the local player, who is actor 1 and its master client.
-        private static bool EnterRoom(string operation, string roomName, RoomOptions options, bool creates)
+        private static bool EnterRoom(string operation, string roomName, RoomOptions options)
         {
             if (!connected || room != null)
             {
@@ -106,31 +101,17 @@ namespace Photon.Pun
                 LocalPlayer.ActorNumber = LocalActorNumber;
                 room = new Room(name, options ?? new RoomOptions(), LocalActorNumber);
                 room.AddPlayer(LocalPlayer);
-                if (creates) Callbacks(cb => cb.OnCreatedRoom());
                 Callbacks(cb => cb.OnJoinedRoom());
             });
             return true;
         }
 
-        public static bool LeaveRoom(bool becomeInactive = true)
-        {
-            if (room == null)
-            {
-                Debug.LogWarning("LeaveRoom() failed: the client is not in a room.");
-                return false;
-            }
-            Later(() =>
-            {
-                if (room == null) return;
-                LeaveRoomNow();
-                Callbacks(cb => cb.OnLeftRoom());
-                if (connected) Callbacks(cb => cb.OnConnectedToMaster());
-            });
-            return true;
-        }
-
+        // Leaving the room removes what this client instantiated, as PUN's clean-up on leave does.
         private static void LeaveRoomNow()
         {
+            foreach (GameObject go in spawned)
+                if (go != null) UnityEngine.Object.Destroy(go);
+            spawned.Clear();
             room = null;
             LocalPlayer.ActorNumber = -1;
         }
@@ -145,7 +126,7 @@ namespace Photon.Pun
                 Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". The client should be in a room.");
                 return null;
             }
-            return Spawn(prefabName, position, rotation, LocalPlayer.ActorNumber, data);
+            return Spawn(prefabName, position, rotation, LocalPlayer.ActorNumber);
         }
 
         public static GameObject InstantiateRoomObject(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
@@ -155,14 +136,14 @@ namespace Photon.Pun
                 Debug.LogError("Failed to InstantiateRoomObject prefab: " + prefabName + ". Only the master client in a room can do this.");
                 return null;
             }
-            return Spawn(prefabName, position, rotation, 0, data);
+            return Spawn(prefabName, position, rotation, 0);
         }
 
         public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null) =>
             InstantiateRoomObject(prefabName, position, rotation, group, data);
 
         // The clone's views get their ids and owner before its Awake runs.
-        private static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, int ownerActorNr, object[] data)
+        private static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, int ownerActorNr)
         {
             GameObject prefab = Resources.Load(prefabName) as GameObject;
             if (prefab == null)
@@ -170,15 +151,16 @@ namespace Photon.Pun
                 Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the prefab is in a Resources folder.");
                 return null;
             }
-            return UnityEngine.Engine.Instantiate(prefab, position, rotation, clone =>
+            GameObject spawn = UnityEngine.Engine.Instantiate(prefab, position, rotation, clone =>
             {
                 foreach (PhotonView view in clone.GetComponentsInChildren<PhotonView>(true))
                 {
                     view.ViewID = ownerActorNr == 0 ? NextSceneViewId() : ownerActorNr * 1000 + ++lastPlayerViewId;
                     view.OwnerActorNr = ownerActorNr;
-                    view.InstantiationData = data;
                 }
             });
+            spawned.Add(spawn);
+            return spawn;
         }
 
         internal static int NextSceneViewId() => ++lastSceneViewId;

@@ -15,7 +15,6 @@ namespace Photon.Pun
 
         public int ViewID { get => viewId; set => viewId = value; }
         public int OwnerActorNr { get => ownerActorNr; set => ownerActorNr = value; }
-        public object[] InstantiationData { get; set; }
         public bool IsRoomView => ownerActorNr == 0;
         public Player Owner => IsRoomView ? PhotonNetwork.MasterClient : PhotonNetwork.CurrentRoom?.GetPlayer(ownerActorNr);
 
@@ -48,7 +47,7 @@ namespace Photon.Pun
 
         private void ExecuteRpc(string methodName, object[] parameters)
         {
-            var info = new PhotonMessageInfo(PhotonNetwork.LocalPlayer, 0, this);
+            var info = new PhotonMessageInfo();
             bool found = false;
             foreach (MonoBehaviour component in gameObject.GetComponents<MonoBehaviour>())
             {

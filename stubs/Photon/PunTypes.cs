@@ -1,7 +1,6 @@
 // Stand-in for Photon PUN's small types: the PunRPC attribute, RpcTarget, IPunObservable, PhotonStream and PhotonMessageInfo.
 using System;
 using System.Collections.Generic;
-using Photon.Realtime;
 
 namespace Photon.Pun
 {
@@ -36,25 +35,12 @@ namespace Photon.Pun
         }
 
         public bool IsWriting { get; }
-        public bool IsReading => !IsWriting;
-        public int Count => values.Count;
 
         public void SendNext(object obj) => values.Enqueue(obj);
         public object ReceiveNext() => values.Dequeue();
-        public object[] ToArray() => values.ToArray();
     }
 
     public struct PhotonMessageInfo
     {
-        public readonly Player Sender;
-        public readonly int SentServerTimestamp;
-        public readonly PhotonView photonView;
-
-        public PhotonMessageInfo(Player player, int timestamp, PhotonView view)
-        {
-            Sender = player;
-            SentServerTimestamp = timestamp;
-            photonView = view;
-        }
     }
 }

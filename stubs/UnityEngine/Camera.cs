@@ -43,6 +43,5 @@ namespace UnityEngine
             new Ray(new Vector3(p.x / PixelsPerUnit, Height, p.y / PixelsPerUnit), Vector3.down);
 
         public Ray ScreenPointToRay(Vector3 pos) => ScreenRay(pos);
-        public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x * PixelsPerUnit, p.z * PixelsPerUnit, Height - p.y);
     }
 }

@@ -358,7 +358,6 @@ namespace UnityEngine
                     LoadSceneNow(op.sceneIndex);
                     op.Complete();
                 }
-                else op.progress = 0.9f;
             }
         }
 

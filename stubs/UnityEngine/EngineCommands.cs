@@ -135,7 +135,6 @@ namespace UnityEngine
 
         static PointerEventData PointerData() => new PointerEventData(EventSystem.current)
         {
-            position = new Vector2(Input.mousePosition.x, Input.mousePosition.y),
             button = PointerEventData.InputButton.Left
         };
 
@@ -147,7 +146,6 @@ namespace UnityEngine
             {
                 var handlers = t.gameObject.components.OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
                 if (handlers.Count == 0) continue;
-                data.pointerPress = t.gameObject;
                 foreach (T h in handlers) call(h, data);
                 return true;
             }

@@ -59,8 +59,6 @@ namespace UnityEngine
 
         internal void SetActiveRaw(bool value) => m_Active = value;
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -93,11 +91,6 @@ namespace UnityEngine
         {
             foreach (Component c in components) if (c is T t) return t;
             return default;
-        }
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
         public T[] GetComponents<T>()
         {

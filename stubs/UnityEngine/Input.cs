@@ -68,7 +68,6 @@ namespace UnityEngine
             presses.Clear();
         }
 
-        public static bool GetKey(KeyCode key) => held.Contains("k:" + key);
         public static bool GetKeyDown(KeyCode key) => down.Contains("k:" + key);
         public static bool GetKeyUp(KeyCode key) => up.Contains("k:" + key);
         public static bool GetButton(string buttonName) => held.Contains("b:" + buttonName);

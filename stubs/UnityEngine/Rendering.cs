@@ -36,7 +36,6 @@ namespace UnityEngine
         private Material m_Material;
         [NonSerialized] private bool instanced;
 
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; instanced = false; } }
         public Material material
         {
             get
@@ -67,7 +66,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class LineRenderer : Renderer
@@ -76,7 +74,6 @@ namespace UnityEngine
         public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
         public int numCapVertices, numCornerVertices;
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -84,24 +81,17 @@ namespace UnityEngine
             set => Array.Resize(ref positions, Math.Max(0, value));
         }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Animator : Behaviour
     {
         [NonSerialized] private Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] private HashSet<string> triggers = new HashSet<string>();
-        public float speed = 1f;
         public string currentState { get; private set; }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void Play(string stateName) => currentState = stateName;
         public void Play(string stateName, int layer) => currentState = stateName;
         public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;

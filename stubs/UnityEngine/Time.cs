@@ -4,7 +4,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float time => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
     }
 }

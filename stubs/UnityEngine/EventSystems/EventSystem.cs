@@ -24,9 +24,7 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position;
         public InputButton button;
-        public GameObject pointerPress;
     }
 
     public class EventSystem : UIBehaviour
@@ -48,7 +46,6 @@ namespace UnityEngine.EventSystems
                 }
                 return current_;
             }
-            set => current_ = value;
         }
 
         void OnEnable()

@@ -14,9 +14,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> calls = new List<Delegate>();
 
-        public int GetPersistentEventCount() => calls.Count;
-        public void RemoveAllListeners() => calls.Clear();
-
         internal UnityEventBase CloneRemapped(Dictionary<object, object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
@@ -51,7 +48,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke()
         {
             foreach (Delegate d in calls.ToArray()) ((UnityAction)d)();
@@ -62,7 +58,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in calls.ToArray()) ((UnityAction<T0>)d)(arg0);

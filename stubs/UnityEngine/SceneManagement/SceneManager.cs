@@ -35,12 +35,10 @@ namespace UnityEngine
         internal int sceneIndex;
         public bool allowSceneActivation = true;
         public bool isDone { get; private set; }
-        public float progress { get; internal set; }
 
         internal void Complete()
         {
             isDone = true;
-            progress = 1f;
         }
     }
 }

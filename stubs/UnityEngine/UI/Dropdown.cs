@@ -11,18 +11,14 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public Text captionText;
         private int m_Value;
 
         public int value
@@ -41,6 +37,6 @@ namespace UnityEngine.UI
         public string shownText => m_Value >= 0 && m_Value < options.Count ? options[m_Value].text : "";
 
         public void AddOptions(List<OptionData> list) => options.AddRange(list);
-        public void RefreshShownValue() { if (captionText != null) captionText.text = shownText; }
+        public void RefreshShownValue() { }
     }
 }

@@ -8,12 +8,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         internal static InputField focused;
 
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         private string m_Text = "";
 
         public string text
@@ -24,7 +22,6 @@ namespace UnityEngine.UI
                 string v = value ?? "";
                 if (v == m_Text) return;
                 m_Text = v;
-                onValueChanged.Invoke(v);
             }
         }
 

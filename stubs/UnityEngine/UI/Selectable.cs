@@ -50,16 +50,9 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue = 0f;
-        public float maxValue = 1f;
-        public bool wholeNumbers;
         private float m_Value;
 
-        float Clamp(float v)
-        {
-            v = Mathf.Clamp(v, minValue, maxValue);
-            return wholeNumbers ? Mathf.Round(v) : v;
-        }
+        float Clamp(float v) => Mathf.Clamp01(v);
         public float value
         {
             get => Clamp(m_Value);

@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public static string[] names => (string[])levelNames.Clone();
 
-        public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) =>
             level = Math.Clamp(index, 0, levelNames.Length - 1);

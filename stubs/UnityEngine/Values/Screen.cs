@@ -33,9 +33,6 @@ namespace UnityEngine
 
         public static Resolution[] resolutions => (Resolution[])available.Clone();
 
-        public static Resolution currentResolution =>
-            new Resolution { width = width, height = height, refreshRate = 60 };
-
         public static FullScreenMode fullScreenMode
         {
             get => mode;
@@ -57,13 +54,6 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
             Screen.fullScreen = fullscreen;
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            mode = fullscreenMode;
         }
     }
 }

@@ -11,11 +11,7 @@ namespace UnityEngine
 
         public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
 
-        public static Vector3Int zero => new Vector3Int(0, 0, 0);
-
         public static implicit operator Vector3(Vector3Int v) => new Vector3(v.x, v.y, v.z);
-        public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
-        public static Vector3Int operator -(Vector3Int a, Vector3Int b) => new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z);
         public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
         public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
 

@@ -22,7 +22,5 @@ namespace UnityEngine.Video
                 loopPointReached?.Invoke(this);
             });
         }
-
-        public void Stop() { isPlaying = false; generation++; }
     }
 }
