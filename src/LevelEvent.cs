@@ -129,6 +129,7 @@ public class LevelEvent : MonoBehaviour
         IngameHUD.instance.initialized = true;
         if (completesObjective != null)
             completesObjective.SetCompleted();
+        FindObjectOfType<Mission>()?.CheckObjectives();
 
         Destroy(skipIndicator.gameObject);
 

@@ -1565,6 +1565,7 @@ public class Unit : MonoBehaviourPunCallbacks
         }
         PlayVocal(VOCAL_CUE.THANKS);
         unitFlag?.UpdateResolve(currentResolve);
+        IngameHUD.instance.UpdateUnitResolve(this, currentResolve);
     }
 
     public UnitAttributes GetModifiedAttributes () {
