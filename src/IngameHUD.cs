@@ -223,6 +223,8 @@ public class IngameHUD : MonoBehaviour
                     elem.UpdateActionPoints(currentActionPoints);
                 }
             }
+            if (unitInfoPanelSelected.Unit == unit)
+                unitInfoPanelSelected.UpdateActionPoints(currentActionPoints);
         }
     }
 
@@ -235,6 +237,8 @@ public class IngameHUD : MonoBehaviour
                 elem.UpdateResolve(currentResolve);
             }
         }
+        if (unitInfoPanelSelected.Unit == unit)
+            unitInfoPanelSelected.UpdateResolve(currentResolve);
     }
 
     public void ButtonUnitSelect(Unit unit)
