@@ -259,8 +259,8 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
                     {
                         photonView.RPC("RpcPrepareAbility", RpcTarget.Others, ownUnit.GetUnitPackage(), index - 1);
                     }
-                    ownUnit.lastActiveAbility = index - 1;
                     ownUnit.abilities[index - 1].Prepare(ownUnit);
+                    ownUnit.lastActiveAbility = index - 1;
                     IngameHUD.instance.SelectAction(index - 1);
                     UpdateActionPanel(ownUnit, ownUnit.abilities[index - 1]);
                 }
