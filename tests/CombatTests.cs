@@ -167,22 +167,7 @@ public class CombatTests
     [Fact]
     public void HitCritAndDamageFollowCoverFlankingHeightRangeDifficultyAndCombo()
     {
-        Play.Start();
-        Play.Run(@"hold Cancel 3.1
-            wait 3.2
-            ui Play
-            ui Multiplayer
-            set PlayerName Alice
-            set RoomName squad
-            ui Host
-            wait 1
-            ui Tyrone
-            ui Gideon
-            ui Lilith
-            ui Nathan
-            set Difficulty Veteran
-            ui Ready
-            wait 1");
+        Play.ToMission("set Difficulty Veteran");
         try
         {
             Unit gideon = Hero(UNIT_TYPE.GIDEON), tyrone = Hero(UNIT_TYPE.TYRONE), lilith = Hero(UNIT_TYPE.LILITH);

@@ -28,9 +28,10 @@ public static class Play
     }
 
     /// <summary>
-    /// Skips the intro, hosts a solo game, picks the four heroes and readies: the mission runs.
+    /// Skips the intro, hosts a solo game, picks the four heroes, makes the lobby choices given and
+    /// readies: the mission runs.
     /// </summary>
-    public static void ToMission()
+    public static void ToMission(string choices = "")
     {
         Start();
         Run(@"hold Cancel 3.1
@@ -45,6 +46,7 @@ public static class Play
             ui Gideon
             ui Lilith
             ui Nathan
+            " + choices + @"
             ui Ready
             wait 1");
     }
