@@ -13,14 +13,14 @@ public static class MissionHud
     /// <summary>The HUD canvas: child 0 holds the controls IngameHUD turns on at Setup.</summary>
     public static void Build()
     {
-        GameObject root = Ui("HUD", null);
+        GameObject root = MenuScenes.Ui("HUD", null);
         IngameHUD hud = root.AddComponent<IngameHUD>();
         Tutorial tutorial = root.AddComponent<Tutorial>();
         UnitSpriteContainer sprites = Sprites();
 
-        Transform controls = Ui("HUDControls", root.transform).transform;
-        GameObject topDown = Ui("TopDownElements", controls);
-        GameObject topButtons = Ui("TopButtons", topDown.transform);
+        Transform controls = MenuScenes.Ui("HUDControls", root.transform).transform;
+        GameObject topDown = MenuScenes.Ui("TopDownElements", controls);
+        GameObject topButtons = MenuScenes.Ui("TopButtons", topDown.transform);
         Btn("CamRotateLeftButton", topButtons.transform, "<", hud.ButtonTurnCamLeft);
         Btn("CamRotateRightButton", topButtons.transform, ">", hud.ButtonTurnCamRight);
         Btn("CamZoomInButton", topButtons.transform, "+", hud.ButtonCamZoomIn);
@@ -33,15 +33,15 @@ public static class MissionHud
             Btn("CamPanUpButton", topButtons.transform, "Up", () => cam.MoveZ(10f));
             Btn("CamPanDownButton", topButtons.transform, "Down", () => cam.MoveZ(-10f));
         }
-        GameObject panelsOwn = Ui("UnitPanelsOwn", topDown.transform);
-        GameObject panelsOthers = Ui("UnitPanelsOthers", topDown.transform);
+        GameObject panelsOwn = MenuScenes.Ui("UnitPanelsOwn", topDown.transform);
+        GameObject panelsOthers = MenuScenes.Ui("UnitPanelsOthers", topDown.transform);
         TextMeshProUGUI otherName = Tmp("OtherPlayerName", panelsOthers.transform);
         HUDUnitElement selected = UnitPanel("SelectedUnitPanel", topDown.transform, sprites, false);
         Button endTurn = Btn("EndTurnButton", topDown.transform, "End Turn", hud.ButtonCheckEndTurn);
 
-        GameObject actionBar = Ui("ActionBar", controls);
+        GameObject actionBar = MenuScenes.Ui("ActionBar", controls);
         ActionPanel actionPanel = BuildActionPanel(controls, hud);
-        GameObject unitsInRange = Ui("UnitsInRange", controls);
+        GameObject unitsInRange = MenuScenes.Ui("UnitsInRange", controls);
         GameObject chat = BuildChat(controls, out InputField chatInput);
         GameObject pingWheel = BuildPingWheel(controls);
         GameObject turnEnd = Tmp("TurnEndFeedback", controls, "Waiting for other players").gameObject;
@@ -55,7 +55,7 @@ public static class MissionHud
         lose.SetActive(false);
 
         // Outside child 0: objectives are listed at Awake, while the controls are still off.
-        GameObject objectives = Ui("ObjectivesInfo", root.transform);
+        GameObject objectives = MenuScenes.Ui("ObjectivesInfo", root.transform);
         BuildTutorial(root.transform, tutorial, actionBar, actionPanel.gameObject, pingWheel);
         SettingsMenu settings = MenuScenes.BuildSettingsMenu(root.transform);
         settings.type = WINDOW_TYPE.SETTINGS;
@@ -123,7 +123,7 @@ public static class MissionHud
         Inspector.Set(e, "resolveBar", Img("ResolveBar", t));
         Inspector.Set(e, "resolveText", Tmp("Resolve", t));
         Inspector.Set(e, "actionPointsText", Tmp("ActionPoints", t));
-        Inspector.Set(e, "statusEffectBar", Ui("Effects", t).transform);
+        Inspector.Set(e, "statusEffectBar", MenuScenes.Ui("Effects", t).transform);
         Inspector.Set(e, "statusEffectPrefab", StatusEffectIcon());
         return e;
     }
@@ -177,18 +177,18 @@ public static class MissionHud
         GameObject go = Img("ActionPanel", parent).gameObject;
         ActionPanel p = go.AddComponent<ActionPanel>();
         Transform t = go.transform;
-        GameObject combo = Ui("ComboIcons", t);
+        GameObject combo = MenuScenes.Ui("ComboIcons", t);
         for (int i = 1; i <= 4; i++) Img("ComboIcon" + i, combo.transform, "ComboIcon");
-        GameObject heroButtons = Ui("HeroButtons", t);
+        GameObject heroButtons = MenuScenes.Ui("HeroButtons", t);
         Button fire = Btn("FireButton", heroButtons.transform, "Fire Weapon", p.TriggerAttack);
         Button team = Btn("TeamAttackButton", heroButtons.transform, "Team Attack", p.TriggerAttackCombo);
         Btn("CloseActionPanelButton", t, "X", hud.CloseActionPanelButton);
-        GameObject description = Ui("Description", t);
+        GameObject description = MenuScenes.Ui("Description", t);
         Tmp("DescriptionText", description.transform);
-        GameObject main = Ui("MainAttackStats", t);
-        GameObject crit = Ui("MainCritStats", t);
-        GameObject left = Ui("HitDetails", t);
-        GameObject right = Ui("DamageDetails", t);
+        GameObject main = MenuScenes.Ui("MainAttackStats", t);
+        GameObject crit = MenuScenes.Ui("MainCritStats", t);
+        GameObject left = MenuScenes.Ui("HitDetails", t);
+        GameObject right = MenuScenes.Ui("DamageDetails", t);
         Inspector.Set(p, "comboIcons", combo);
         Inspector.Set(p, "heroButtons", heroButtons);
         Inspector.Set(p, "attackButton", fire.gameObject);
@@ -212,7 +212,7 @@ public static class MissionHud
     /// <summary>Prefab: one row of the hit / damage breakdown.</summary>
     static DetailStat DetailStatPrefab() => Prefab("HUD/DetailStat", () =>
     {
-        GameObject go = Ui("DetailStat", null);
+        GameObject go = MenuScenes.Ui("DetailStat", null);
         DetailStat d = go.AddComponent<DetailStat>();
         d.statName = Tmp("StatName", go.transform);
         d.statValue = Tmp("StatValue", go.transform);
@@ -222,10 +222,10 @@ public static class MissionHud
     /// <summary>The chat: message lines under its content, the input field sends on end of edit.</summary>
     static GameObject BuildChat(Transform parent, out InputField input)
     {
-        GameObject go = Ui("Chat", parent);
+        GameObject go = MenuScenes.Ui("Chat", parent);
         go.AddComponent<Photon.Pun.PhotonView>();
         Chat chat = go.AddComponent<Chat>();
-        GameObject content = Ui("ChatContent", go.transform);
+        GameObject content = MenuScenes.Ui("ChatContent", go.transform);
         GameObject field = new GameObject("ChatInput");
         input = field.AddComponent<InputField>();
         field.transform.SetParent(go.transform, false);
@@ -238,7 +238,7 @@ public static class MissionHud
     /// <summary>The ping wheel: hovering or clicking a slot chooses its ping type (1 attack .. 4 go).</summary>
     static GameObject BuildPingWheel(Transform parent)
     {
-        GameObject go = Ui("PingWheel", parent);
+        GameObject go = MenuScenes.Ui("PingWheel", parent);
         PingWheel wheel = go.AddComponent<PingWheel>();
         string[] slots = { "PingAttackSlot", "PingDangerSlot", "PingCoopSlot", "PingGoSlot" };
         for (int i = 0; i < slots.Length; i++)
@@ -324,11 +324,11 @@ public static class MissionHud
     /// <summary>A unit's flag above its head: resolve, action points, effects, damage feedback.</summary>
     public static UnitFlag BuildUnitFlag(Transform parent)
     {
-        GameObject go = Ui("UnitFlag", parent);
+        GameObject go = MenuScenes.Ui("UnitFlag", parent);
         go.transform.localPosition = new Vector3(0, 2.5f, 0);
         go.AddComponent<Animator>();
         UnitFlag flag = go.AddComponent<UnitFlag>();
-        Inspector.Set(flag, "statusEffectBar", Ui("FlagEffects", go.transform).transform);
+        Inspector.Set(flag, "statusEffectBar", MenuScenes.Ui("FlagEffects", go.transform).transform);
         Inspector.Set(flag, "statusEffectPrefab", StatusEffectIcon());
         Inspector.Set(flag, "resolveBar", Img("FlagResolveBar", go.transform));
         Inspector.Set(flag, "resolveText", Tmp("FlagResolve", go.transform));
@@ -359,27 +359,20 @@ public static class MissionHud
     // ---------------- helpers ----------------
 
     /// <summary>An asset kept out of the scene: registered as a resource, built once on first load.</summary>
-    static T Asset<T>(string path, Func<T> build) where T : UnityEngine.Object
+    public static T Asset<T>(string path, Func<T> build) where T : UnityEngine.Object
     {
         if (Resources.Load(path) is T built) return built;
         Engine.RegisterResource(path, build);
         return Resources.Load<T>(path);
     }
 
-    static GameObject Prefab(string path, Func<GameObject> build) => Asset(path, build);
+    public static GameObject Prefab(string path, Func<GameObject> build) => Asset(path, build);
 
     static EventTrigger.Entry Entry(EventTriggerType type, UnityAction<BaseEventData> call)
     {
         var entry = new EventTrigger.Entry { eventID = type };
         entry.callback.AddListener(call);
         return entry;
-    }
-
-    static GameObject Ui(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent, false);
-        return go;
     }
 
     static Image Img(string name, Transform parent, string sprite = null)

@@ -146,8 +146,8 @@ public static class MissionWorld
                 Ability<CreateBridgeAbility>("Create Bridge", "Builds a bridge tile over a gap within 2.", ABILITY_TARGET.TILE, 4, 1, 0, tileEffect: true),
                 Ability<DematerializeAbility>("Dematerialize", "Clears every bridge Lilith built.", ABILITY_TARGET.TILE, 0, 0, 0, true));
             Inspector.Set(unit.abilities[4], "aimedAbilityRangePrefab", Widget<AimedAbilityTargetBridge>("Widgets/BridgeTarget", 1));
-            unit.coverPrefab = Asset("Environment/LilithCover", () => Env<Environment>("LilithCover", null, 0, 0, 0, 1, 1, 2).gameObject).GetComponent<Environment>();
-            unit.bridgeTilePrefab = Asset("Environment/BridgeTile", () =>
+            unit.coverPrefab = MissionHud.Prefab("Environment/LilithCover", () => Env<Environment>("LilithCover", null, 0, 0, 0, 1, 1, 2).gameObject).GetComponent<Environment>();
+            unit.bridgeTilePrefab = MissionHud.Prefab("Environment/BridgeTile", () =>
             {
                 Environment tile = Env<Environment>("BridgeTile", null, 0, 0, 0, 1, 1, 0, false);
                 tile.isFloor = true;
@@ -169,7 +169,7 @@ public static class MissionWorld
         Engine.RegisterResource("Units/ARIC", () =>
         {
             GameObject go = new GameObject("ARIC");
-            go.AddComponent<SECTR_PointSource>().Cue = Cue("ARIC_Beep");
+            go.AddComponent<SECTR_PointSource>().Cue = MenuScenes.Cue("ARIC_Beep");
             go.AddComponent<ARIC>();
             return go;
         });
@@ -193,7 +193,7 @@ public static class MissionWorld
         {
             var vfx = ScriptableObject.CreateInstance<TileVFXContainer>();
             FillAll(vfx, typeof(GameObject), field => Empty("VFX/" + field));
-            vfx.MovementLineVFX = Asset("VFX/MovementLine", () => { GameObject go = new GameObject("MovementLine"); go.AddComponent<LineRenderer>(); return go; });
+            vfx.MovementLineVFX = MissionHud.Prefab("VFX/MovementLine", () => { GameObject go = new GameObject("MovementLine"); go.AddComponent<LineRenderer>(); return go; });
             return vfx;
         });
         Engine.RegisterResource("Containers/CombatVFXContainer", () =>
@@ -232,20 +232,20 @@ public static class MissionWorld
         Inspector.Set(unit, "shoulderCam", Child(go, "ShoulderCam", new Vector3(0.6f, 1.8f, -1.5f)).AddComponent<CinemachineVirtualCamera>());
         Inspector.Set(unit, "muzzlePoint", Child(go, "Muzzle", new Vector3(0.3f, 1.2f, 0.5f)));
         Inspector.Set(unit, "weaponAttackCharge", Empty("VFX/WeaponCharge"));
-        Inspector.Set(unit, "weaponProjectile", Asset("VFX/Projectile", () =>
+        Inspector.Set(unit, "weaponProjectile", MissionHud.Prefab("VFX/Projectile", () =>
         {
             GameObject projectile = new GameObject("Projectile");
             Inspector.Set(projectile.AddComponent<Projectile>(), "speed", 0.5f);
             return projectile;
         }).GetComponent<Projectile>());
         var voices = ScriptableObject.CreateInstance<UnitVoiceContainer>();
-        FillAll(voices, typeof(SECTR_AudioCue), field => Cue(name + "_" + field));
+        FillAll(voices, typeof(SECTR_AudioCue), field => MenuScenes.Cue(name + "_" + field));
         Inspector.Set(unit, "unitVocals", voices);
         unit.vocalSource = Child(go, "Voice").AddComponent<SECTR_AudioSource>();
         unit.weaponSounds = Child(go, "WeaponSound").AddComponent<SECTR_AudioSource>();
-        unit.ChargeCue = Cue(name + "_WeaponCharge");
-        unit.ShotCue = Cue(name + "_WeaponShot");
-        unit.WeaponHitCue = Cue(name + "_WeaponHit");
+        unit.ChargeCue = MenuScenes.Cue(name + "_WeaponCharge");
+        unit.ShotCue = MenuScenes.Cue(name + "_WeaponShot");
+        unit.WeaponHitCue = MenuScenes.Cue(name + "_WeaponHit");
         Inspector.Set(unit, "unitFlag", MissionHud.BuildUnitFlag(go.transform));
         return component;
     }
@@ -304,7 +304,7 @@ public static class MissionWorld
     }
 
     /// <summary>An aiming widget prefab: trigger box of side n (tiles under it), rigidbody, on layer 2.</summary>
-    static T Widget<T>(string path, int n) where T : AimedAbilityTarget => Asset(path, () =>
+    static T Widget<T>(string path, int n) where T : AimedAbilityTarget => MissionHud.Prefab(path, () =>
     {
         GameObject go = new GameObject(path.Substring(path.IndexOf('/') + 1)) { layer = 2 };
         BoxCollider box = go.AddComponent<BoxCollider>();
@@ -316,7 +316,7 @@ public static class MissionWorld
         return go;
     }).GetComponent<T>();
 
-    static GameObject TargetCross() => Asset("VFX/TargetCross", () =>
+    static GameObject TargetCross() => MissionHud.Prefab("VFX/TargetCross", () =>
     {
         GameObject go = new GameObject("TargetCross");
         GameObject text = new GameObject("HitChance");
@@ -326,7 +326,7 @@ public static class MissionWorld
     });
 
     /// <summary>Prefab: the guard's encounter, two lines of dialogue.</summary>
-    static EncounterEvent Encounter() => Asset("Events/Encounter_Guard", () =>
+    static EncounterEvent Encounter() => MissionHud.Prefab("Events/Encounter_Guard", () =>
     {
         EncounterEvent encounter = new GameObject("Encounter_Guard").AddComponent<EncounterEvent>();
         encounter.triggeredEvents = new UnityEvent();
@@ -345,7 +345,7 @@ public static class MissionWorld
         line.type = speaker;
         line.text = text;
         line.secondsDuration = seconds;
-        line.vocal = Cue("Dialogue_" + speaker);
+        line.vocal = MenuScenes.Cue("Dialogue_" + speaker);
         return line;
     }
 
@@ -445,16 +445,8 @@ public static class MissionWorld
 
     // ---------------- helpers ----------------
 
-    /// <summary>A prefab kept out of the scene: registered as a resource, built once on first load.</summary>
-    static GameObject Asset(string path, Func<GameObject> build)
-    {
-        if (Resources.Load(path) is GameObject built) return built;
-        Engine.RegisterResource(path, build);
-        return Resources.Load<GameObject>(path);
-    }
-
     /// <summary>A blank placeholder prefab named after the path's last part.</summary>
-    static GameObject Empty(string path) => Asset(path, () => new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
+    static GameObject Empty(string path) => MissionHud.Prefab(path, () => new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
 
     static GameObject Child(GameObject parent, string name, Vector3 localPosition = default)
     {
@@ -462,13 +454,6 @@ public static class MissionWorld
         go.transform.SetParent(parent.transform, false);
         go.transform.localPosition = localPosition;
         return go;
-    }
-
-    static SECTR_AudioCue Cue(string name)
-    {
-        SECTR_AudioCue cue = ScriptableObject.CreateInstance<SECTR_AudioCue>();
-        cue.name = name;
-        return cue;
     }
 
     /// <summary>Sets every field of that type on the asset (as the inspector's slots would be filled), named after the field.</summary>
