@@ -40,6 +40,9 @@ public class HubManager : MonoBehaviour
         }
         UIPlayer1 = GameObject.FindGameObjectWithTag("HubPlayer1");
         UIPlayer2 = GameObject.FindGameObjectWithTag("HubPlayer2");
+        // The lobby's controls open at the first difficulty with co-op movement off, so the choices start there.
+        GameManager.SetDifficulty(0);
+        GameManager.CoopMovement = false;
     }
 
     private void Start()

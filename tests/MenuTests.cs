@@ -113,10 +113,8 @@ public class MenuTests : System.IDisposable
     }
 
     [Fact]
-    public void HostEntersTheHubPicksAndChoicesCarryIntoTheMission()
+    public void HostEntersTheHubPicksAndChoicesCarryIntoTheMissionAndNotTheNextGame()
     {
-        GameManager.SetDifficulty(0);
-        GameManager.CoopMovement = false;
         HubPlayer player = ToHub();
         Assert.Equal("Hub", Scene);
         Assert.StartsWith("Alice", GameObject.Find("Player1Name").GetComponent<Text>().text);
@@ -128,6 +126,11 @@ public class MenuTests : System.IDisposable
         Assert.Equal("Mission", Scene);
         Assert.Equal((2, true), (GameManager.GetDifficulty(), GameManager.CoopMovement));
         Assert.Equal(4, GameManager.GetLocalPlayerInstance().Characters.Count);
+
+        // Quit and host again leaving the controls as shown: Casual and no co-op movement.
+        Play.Run("wait 3\nbutton Cancel\nui EscapeQuitButton\nwait 1\nhold Cancel 3.1\nwait 3.2\nui Play\nui Multiplayer\nset PlayerName Alice\nset RoomName squad\nui Host\nwait 1\nui Tyrone\nui Ready\nwait 1");
+        Assert.Equal("Mission", Scene);
+        Assert.Equal((0, false), (GameManager.GetDifficulty(), GameManager.CoopMovement));
     }
 
     [Fact]
