@@ -129,7 +129,6 @@ public class LevelEvent : MonoBehaviour
         IngameHUD.instance.initialized = true;
         if (completesObjective != null)
             completesObjective.SetCompleted();
-        FindObjectOfType<Mission>()?.CheckObjectives();
 
         Destroy(skipIndicator.gameObject);
 
@@ -151,6 +150,7 @@ public class LevelEvent : MonoBehaviour
         StopAllCoroutines();
         IngameHUD.instance.HideDialogue();
         IngameHUD.instance.ShowHUD(true);
+        FindObjectOfType<Mission>().CheckObjectives();
         IngameHUD.instance.LockControls(false);
         triggeredEvents.Invoke();
     }

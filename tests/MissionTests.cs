@@ -183,6 +183,7 @@ public class MissionTests
         Assert.True(Hud("actionBar").activeSelf && Hud("objectivesInfo").activeSelf);
         Assert.Equal(start, camera.GetBody());
         Assert.True(GameObject.Find("Objective_Relay").GetComponent<Objective>().Fulfilled);
+        Assert.True(Hud("objectivesInfo").GetComponentsInChildren<Toggle>()[2].isOn);
         Assert.True(Get<GameObject>(Play.Find<Tutorial>(), "moveTutorial").activeSelf);
     }
 
