@@ -145,7 +145,13 @@ public class CombatTests
     {
         Play.ToMission();
         Environment generator = At(4, 1).environment;
-        Play.Run("wait 0.5\nmouse 2 1\nclick\nbutton Action5\nmouse 3 1\nclick 1\nwait 0.5");
+        // Gideon's cone reaches forward along its aim: west it misses the generator, east it holds it.
+        Play.Run("wait 0.5\nmouse 2 1\nclick\nbutton Action5\nmouse 0 1\nwait 0.2");
+        Tile[] Targets() => ((System.Collections.Generic.List<Tile>)Inspector.Get(Play.Find<ConeAttack>(), "targetTiles")).ToArray();
+        Assert.DoesNotContain(At(4, 1), Targets());
+        Play.Run("mouse 3 1\nwait 0.2");
+        Assert.Contains(At(4, 1), Targets());
+        Play.Run("click 1\nwait 0.5");
         Assert.Equal(3, generator.Health());
         Play.Run("mouse 2 2\nclick\nbutton Action6\nmouse 4 2\nwait 0.2\nclick 1\nwait 0.5");
         Assert.True(generator == null);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: axis-aligned BoxCollider, Rigidbody, Physics.Raycast/Linecast and trigger events.
+// Stand-in for Unity's physics: BoxCollider (bounds: the axis-aligned box around the turned box), Rigidbody, Physics.Raycast/Linecast and trigger events.
 using System;
 using System.Collections.Generic;
 
@@ -38,9 +38,12 @@ namespace UnityEngine
             get
             {
                 Vector3 s = transform.lossyScale;
-                Vector3 c = transform.position + Vector3.Scale(center, s);
-                Vector3 sz = Vector3.Scale(size, s);
-                return new Bounds(c, new Vector3(Math.Abs(sz.x), Math.Abs(sz.y), Math.Abs(sz.z)));
+                Quaternion r = transform.rotation;
+                Vector3 c = transform.position + r * Vector3.Scale(center, s);
+                // The world box around the turned box: each turned edge adds its reach on every axis.
+                Vector3 x = r * new Vector3(size.x * s.x, 0, 0), y = r * new Vector3(0, size.y * s.y, 0), z = r * new Vector3(0, 0, size.z * s.z);
+                return new Bounds(c, new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x),
+                    Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z)));
             }
         }
     }
