@@ -31,7 +31,7 @@ public static class HubScene
             GameObject model = new GameObject("Hub" + heroes[i]);
             model.transform.position = new Vector3(2 + 2 * i, 0, 4);
             model.AddComponent<Animator>();
-            model.AddComponent<SECTR_AudioSource>().Cue = MenuScenes.Cue("vo_" + heroes[i].ToLower() + "_pick");
+            model.AddComponent<SECTR_AudioSource>().Cue = MenuScenes.Cue("vo_" + heroes[i].ToLower() + "_pick", "Voice");
             units[i] = Inspector.Set(model.AddComponent<HubUnit>(), "type", (UNIT_TYPE)i);
         }
         Inspector.Set(hub, "hubUnits", units);

@@ -10,30 +10,36 @@ public static class MenuScenes
     public static void RegisterResources()
     {
         Engine.RegisterResource("Utillitys/MouseSkipIndicator", () => SkipIndicator("MouseSkipIndicator"));
-        foreach (string bus in new[] { "Master", "Music", "Sfx", "Voice" })
-            Engine.RegisterResource("Audio/" + bus + "Bus", () => Asset<SECTR_AudioBus>(bus + "Bus"));
+        Engine.RegisterResource("Audio/MasterBus", () => Asset<SECTR_AudioBus>("MasterBus"));
+        foreach (string bus in new[] { "Music", "Sfx", "Voice" })
+            Engine.RegisterResource("Audio/" + bus + "Bus", () =>
+            {
+                SECTR_AudioBus asset = Asset<SECTR_AudioBus>(bus + "Bus");
+                asset.Parent = Resources.Load<SECTR_AudioBus>("Audio/MasterBus");
+                return asset;
+            });
         Engine.RegisterResource("Audio/MusicContainer", () =>
         {
             MusicContainer music = Asset<MusicContainer>("MusicContainer");
-            Inspector.Set(music, "explore", Cue("music_explore"));
-            Inspector.Set(music, "battle", Cue("music_battle"));
-            return Inspector.Set(music, "menu", Cue("music_menu"));
+            Inspector.Set(music, "explore", Cue("music_explore", "Music"));
+            Inspector.Set(music, "battle", Cue("music_battle", "Music"));
+            return Inspector.Set(music, "menu", Cue("music_menu", "Music"));
         });
         Engine.RegisterResource("Audio/UIAudioContainer", () =>
         {
             UIAudioContainer ui = Asset<UIAudioContainer>("UIAudioContainer");
-            ui.buttonHover = Cue("ui_hover");
-            ui.buttonClick = Cue("ui_click");
-            ui.heroClick = Cue("ui_hero_click");
-            ui.appear = Cue("ui_appear");
-            ui.disappear = Cue("ui_disappear");
-            ui.error = Cue("ui_error");
+            ui.buttonHover = Cue("ui_hover", "Sfx");
+            ui.buttonClick = Cue("ui_click", "Sfx");
+            ui.heroClick = Cue("ui_hero_click", "Sfx");
+            ui.appear = Cue("ui_appear", "Sfx");
+            ui.disappear = Cue("ui_disappear", "Sfx");
+            ui.error = Cue("ui_error", "Sfx");
             return ui;
         });
         Engine.RegisterResource("Audio/SFXContainer", () =>
         {
             SFXContainer sfx = Asset<SFXContainer>("SFXContainer");
-            sfx.ping = Cue("sfx_ping");
+            sfx.ping = Cue("sfx_ping", "Sfx");
             return sfx;
         });
     }
@@ -174,7 +180,13 @@ public static class MenuScenes
         return asset;
     }
 
-    public static SECTR_AudioCue Cue(string name) => Asset<SECTR_AudioCue>(name);
+    /// <summary>A cue played on the named bus ("Music", "Sfx" or "Voice").</summary>
+    public static SECTR_AudioCue Cue(string name, string bus)
+    {
+        SECTR_AudioCue cue = Asset<SECTR_AudioCue>(name);
+        cue.Bus = Resources.Load<SECTR_AudioBus>("Audio/" + bus + "Bus");
+        return cue;
+    }
 
     public static GameObject Child(string name, Transform parent)
     {

@@ -64,6 +64,7 @@ public static class MissionHud
 
         Inspector.Set(hud, "topDownElements", topDown);
         Inspector.Set(hud, "objectivesInfo", objectives);
+        Inspector.Set(hud, "dialogueEvent", GameObject.Find("Event_Briefing").GetComponent<LevelEvent>());
         Inspector.Set(hud, "objectivePrefab", ObjectiveLine());
         Inspector.Set(hud, "topButtons", topButtons);
         Inspector.Set(hud, "unitInfoPanelOwnPrefab", Prefab("HUD/UnitPanelOwn", () => UnitPanel("UnitPanelOwn", null, sprites, false).gameObject).GetComponent<HUDUnitElement>());

@@ -90,6 +90,14 @@ public static class MissionWorld
             Line<Dialogue>(UNIT_TYPE.NATHAN, "The relay is just ahead. ARIC picks up hostiles to the north-east.", 3f),
             Line<DialogueTrigger>(UNIT_TYPE.TYRONE, "Stay in cover and move up carefully.", 3f),
         };
+        // The opening briefing (no zone): the HUD plays it once it is set up, and its end lets the heroes speak.
+        LevelEvent briefing = new GameObject("Event_Briefing").AddComponent<LevelEvent>();
+        briefing.triggeredEvents = new UnityEvent();
+        briefing.dialogue = new[]
+        {
+            Line<Dialogue>(UNIT_TYPE.TYRONE, "Reach the relay, hack the vault and take out the generator.", 1.5f),
+            Line<Dialogue>(UNIT_TYPE.NATHAN, "Then we all meet at the extraction zone.", 1.5f),
+        };
         Tutorial("TutorialZone_Move", TutorialMove.TutorialType.MOVE, 4, 2, 5, 3);
         Tutorial("TutorialZone_Climb", TutorialMove.TutorialType.CLIMB, 9, 0, 11, 2, 1);
         Tutorial("TutorialZone_Bridge", TutorialMove.TutorialType.BRIDGE, 1, 3, 1, 4);
@@ -169,7 +177,7 @@ public static class MissionWorld
         Engine.RegisterResource("Units/ARIC", () =>
         {
             GameObject go = new GameObject("ARIC");
-            go.AddComponent<SECTR_PointSource>().Cue = MenuScenes.Cue("ARIC_Beep");
+            go.AddComponent<SECTR_PointSource>().Cue = MenuScenes.Cue("ARIC_Beep", "Sfx");
             go.AddComponent<ARIC>();
             return go;
         });
@@ -239,13 +247,13 @@ public static class MissionWorld
             return projectile;
         }).GetComponent<Projectile>());
         var voices = ScriptableObject.CreateInstance<UnitVoiceContainer>();
-        FillAll(voices, typeof(SECTR_AudioCue), field => MenuScenes.Cue(name + "_" + field));
+        FillAll(voices, typeof(SECTR_AudioCue), field => MenuScenes.Cue(name + "_" + field, "Voice"));
         Inspector.Set(unit, "unitVocals", voices);
         unit.vocalSource = Child(go, "Voice").AddComponent<SECTR_AudioSource>();
         unit.weaponSounds = Child(go, "WeaponSound").AddComponent<SECTR_AudioSource>();
-        unit.ChargeCue = MenuScenes.Cue(name + "_WeaponCharge");
-        unit.ShotCue = MenuScenes.Cue(name + "_WeaponShot");
-        unit.WeaponHitCue = MenuScenes.Cue(name + "_WeaponHit");
+        unit.ChargeCue = MenuScenes.Cue(name + "_WeaponCharge", "Sfx");
+        unit.ShotCue = MenuScenes.Cue(name + "_WeaponShot", "Sfx");
+        unit.WeaponHitCue = MenuScenes.Cue(name + "_WeaponHit", "Sfx");
         Inspector.Set(unit, "unitFlag", MissionHud.BuildUnitFlag(go.transform));
         return component;
     }
@@ -310,6 +318,8 @@ public static class MissionWorld
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.isTrigger = true;
         box.size = new Vector3(n, 1, n);
+        // The cone's box reaches forward from Gideon, so it follows the aim.
+        if (typeof(T) == typeof(ConeAttack)) box.center = new Vector3(0, 0, n / 2f);
         go.AddComponent<Rigidbody>();
         T widget = go.AddComponent<T>();
         if (widget is AimedAbilityTargetBridge bridge) bridge.BridgePreviewPrefab = Empty("VFX/BridgePreview");
@@ -345,7 +355,7 @@ public static class MissionWorld
         line.type = speaker;
         line.text = text;
         line.secondsDuration = seconds;
-        line.vocal = MenuScenes.Cue("Dialogue_" + speaker);
+        line.vocal = MenuScenes.Cue("Dialogue_" + speaker, "Voice");
         return line;
     }
 

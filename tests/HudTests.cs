@@ -87,27 +87,31 @@ public class HudTests
     }
 
     [Fact]
-    public void MusicFollowsTheBattleUnitsSpeakAndButtonsSound()
+    public void MusicFollowsTheBattleAndTheMixerUnitsSpeakAndButtonsSound()
     {
+        const string Settings = "button Cancel\nui EscapeSettingsButton\nui Music\n";
+        const string Close = "\nbutton Cancel\nui EscapeCloseButton\n";
         Play.ToMission();
-        Play.Run(@"wait 0.5
-            mouse 2 1
-            click
-            mouse 7 7
+        // The briefing has ended, so the first selection speaks; then music goes off and sfx to half.
+        Play.Run("wait 0.5\nmouse 2 1\nclick\n" + Settings + "set SfxVolume 0.5" + Close);
+        Assert.Contains("[audio] Gideon_selection 1", Play.Log.ToString());
+        Play.Run(@"mouse 7 7
             click
             wait 8
             ui TutorialCloseButton
+            " + Settings + Close + @"
             mouse 1 1
             click
             hover EndTurnButton");
         foreach (Unit enemy in UnitManager.instance.GetEnemiesInSight().ToList())
             enemy.GetHit(99, false);
         string log = Play.Log.ToString();
-        int explore = log.IndexOf("[music] music_explore"), battle = log.IndexOf("[music] music_battle");
-        Assert.True(explore >= 0 && battle > explore && log.LastIndexOf("[music] music_explore") > battle);
+        string[] music = log.Split('\n').Where(l => l.Contains("[music]")).Select(l => l.Trim()).ToArray();
+        Assert.True(music.Length == 2 && music.All(l => l.EndsWith("[music] music_explore 0.8")));
+        Assert.Contains("[audio] ui_click 0.5", log);
         Assert.Contains("[audio] Tyrone_selection", log);
         Assert.Contains("[audio] Enemy_Guard_hurt", log);
-        Assert.EndsWith("[audio] ui_hover", log.Split('\n').Last(l => l.Contains("[audio] ui_")).Trim());
+        Assert.EndsWith("[audio] ui_hover 0.5", log.Split('\n').Last(l => l.Contains("[audio] ui_")).Trim());
     }
 
     [Fact]

@@ -29,7 +29,7 @@ public static class Play
 
     /// <summary>
     /// Skips the intro, hosts a solo game, picks the four heroes, makes the lobby choices given and
-    /// readies: the mission runs.
+    /// readies: the mission runs and its briefing has ended.
     /// </summary>
     public static void ToMission(string choices = "")
     {
@@ -48,7 +48,7 @@ public static class Play
             ui Nathan
             " + choices + @"
             ui Ready
-            wait 1");
+            wait 4");
     }
 
     /// <summary>

@@ -1,10 +1,10 @@
-// Stand-in for SECTR Audio's SECTR_AudioSource: plays its Cue by printing "[audio] <cue name>".
+// Stand-in for SECTR Audio's SECTR_AudioSource: plays its Cue on the cue's bus by printing "[audio] <cue name> <volume>".
 public class SECTR_AudioSource : UnityEngine.MonoBehaviour
 {
     public SECTR_AudioCue Cue;
 
     public void Play()
     {
-        if (Cue != null) UnityEngine.Debug.Log("[audio] " + Cue.name);
+        if (Cue != null) Cue.Play("[audio]");
     }
 }
