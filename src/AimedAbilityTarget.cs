@@ -19,7 +19,7 @@ public class AimedAbilityTarget : MonoBehaviour {
         Cursor.visible = false;
 
         this.targetTiles = new List<Tile>();
-        // The third coordinate is scaled by 4 here for height; AimedAttack uses it unscaled.
+        // The third coordinate is scaled by 4 for height.
         Vector3Int gridPos = new Vector3Int(pos[0], pos[2]*4, pos[1]);
         print(gridPos);
         this.parentBounds = new Bounds();

@@ -71,8 +71,7 @@ public class SettingsMenu : Window
         SetupResolutions();
         SetupQualitySettings();
 
-        // Setting the dropdown value here overrides the current engine level picked in
-        // SetupQualitySettings, so the menu shows the saved quality even when it is not applied.
+        // The menu shows the saved quality even when it is not applied.
         graphicsQuality.value = settings.quality;
 
         // Only a menu flagged as doing setup applies the saved quality and resolution to the

@@ -322,7 +322,7 @@ public class Unit : MonoBehaviourPunCallbacks
         isPerformingCombo = false;
 
         currentMobility = mobility;
-        // Enemies skip the HUD update and the mobility reset below.
+        // Enemies skip the HUD update and the mobility bonus outside battle below.
         if (type == UNIT_TYPE.ENEMY)
             return;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, WaitForFixedUpdate, WaitUntil, WaitWhile.
+// Stand-in for Unity's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, WaitForFixedUpdate, WaitUntil.
 using System;
 using System.Collections;
 
