@@ -10,9 +10,7 @@ namespace Chatsystem
     {
         public enum MESSAGE_TYPE
         {
-            DEFAULT,
-            WARNING,
-            DEBUG
+            DEFAULT
         }
 
         private Text textField;
@@ -25,19 +23,7 @@ namespace Chatsystem
             Message message = messageObject.AddComponent<Message>();
             message.textField = messageObject.AddComponent<Text>();
             message.textField.text = text;
-
-            switch (type)
-            {
-                case MESSAGE_TYPE.WARNING:
-                    message.textField.color = Color.yellow;
-                    break;
-                case MESSAGE_TYPE.DEBUG:
-                    message.textField.color = Color.gray;
-                    break;
-                default:
-                    message.textField.color = Color.white;
-                    break;
-            }
+            message.textField.color = Color.white;
 
             return message;
         }

@@ -138,7 +138,7 @@ public class MenuTests : System.IDisposable
     {
         HubPlayer alice = ToHub();
         HubManager hub = HubManager.Instance;
-        PhotonNetwork.CurrentRoom.Players[2] = new Player(2, "Bob", false);
+        PhotonNetwork.CurrentRoom.Players[2] = new Player(2, "Bob");
         hub.SetFeedbackForPick((int)UNIT_TYPE.LILITH, 2);
 
         Play.Run("ui Lilith\nui Tyrone\nui Gideon\nui Nathan");
@@ -157,7 +157,7 @@ public class MenuTests : System.IDisposable
     public void ReadyTogglesAndTheMissionWaitsForEveryPlayerReadyWithTwoHeroes()
     {
         HubPlayer alice = ToHub();
-        PhotonNetwork.CurrentRoom.Players[2] = new Player(2, "Bob", false);
+        PhotonNetwork.CurrentRoom.Players[2] = new Player(2, "Bob");
         Play.Run("ui Tyrone\nui Gideon\nui Ready");
         Assert.True(alice.isReady);
         Play.Run("ui Ready");

@@ -215,7 +215,7 @@ public class MissionTests
     public void CheckInCountsOnceAndTheEnemyTurnWaitsForEveryPlayerThenANewTurnResetsAndTicks()
     {
         Play.ToMission();
-        PhotonNetwork.CurrentRoom.Players[2] = new Photon.Realtime.Player(2, "Bob", false);
+        PhotonNetwork.CurrentRoom.Players[2] = new Photon.Realtime.Player(2, "Bob");
         Unit tyrone = Hero(UNIT_TYPE.TYRONE);
         tyrone.abilities[4].currentCooldown = 3;
         TurnManager.instance.CheckinToEndTurn(1);

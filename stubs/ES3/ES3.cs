@@ -34,16 +34,12 @@ public static class ES3
         }
     }
 
-    public static void Save<T>(string key, T value) => Save(key, value, new ES3Settings());
-
     public static void Save<T>(string key, T value, ES3Settings settings)
     {
         JsonObject file = ReadFile(settings) ?? new JsonObject();
         file[key] = JsonSerializer.SerializeToNode(value, json);
         WriteFile(file, settings);
     }
-
-    public static T Load<T>(string key) => Load<T>(key, new ES3Settings());
 
     public static T Load<T>(string key, ES3Settings settings)
     {
@@ -52,13 +48,6 @@ public static class ES3
         if (!file.TryGetPropertyValue(key, out JsonNode node)) throw new KeyNotFoundException("Key \"" + key + "\" was not found in file \"" + FilePath(settings) + "\".");
         return node == null ? default : node.Deserialize<T>(json);
     }
-
-    public static T Load<T>(string key, T defaultValue) => Load(key, defaultValue, new ES3Settings());
-
-    public static T Load<T>(string key, T defaultValue, ES3Settings settings) =>
-        KeyExists(key, settings) ? Load<T>(key, settings) : defaultValue;
-
-    public static bool KeyExists(string key) => KeyExists(key, new ES3Settings());
 
     public static bool KeyExists(string key, ES3Settings settings)
     {

@@ -5,8 +5,6 @@ public class ES3Settings
     public ES3.EncryptionType encryptionType = ES3.EncryptionType.None;
     public string encryptionPassword = "";
 
-    public ES3Settings() { }
-
     public ES3Settings(ES3.EncryptionType encryptionType, string encryptionPassword)
     {
         this.encryptionType = encryptionType;

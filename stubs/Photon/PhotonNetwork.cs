@@ -21,7 +21,7 @@ namespace Photon.Pun
         private static readonly List<GameObject> spawned = new List<GameObject>();
 
         public static bool AutomaticallySyncScene { get; set; }
-        public static Player LocalPlayer { get; private set; } = new Player(-1, "", true);
+        public static Player LocalPlayer { get; private set; } = new Player(-1, "");
 
         public static string NickName
         {
@@ -46,7 +46,7 @@ namespace Photon.Pun
             lastPlayerViewId = 0;
             spawned.Clear();
             AutomaticallySyncScene = false;
-            LocalPlayer = new Player(-1, "", true);
+            LocalPlayer = new Player(-1, "");
         }
 
         public static bool ConnectUsingSettings()
@@ -77,14 +77,11 @@ namespace Photon.Pun
             });
         }
 
-        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null, string[] expectedUsers = null) =>
+        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, string[] expectedUsers = null) =>
             EnterRoom("CreateRoom", roomName, roomOptions);
 
         public static bool JoinRoom(string roomName, string[] expectedUsers = null) =>
             EnterRoom("JoinRoom", roomName, null);
-
-        public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby, string[] expectedUsers = null) =>
-            EnterRoom("JoinOrCreateRoom", roomName, roomOptions);
 
         // Every room holds only the local player, who is actor 1 and its master client.
         private static bool EnterRoom(string operation, string roomName, RoomOptions options)

@@ -1,29 +1,23 @@
-// Stand-in for Photon Realtime's Player, Room, RoomOptions and TypedLobby: the one-client server's players and rooms.
+// Stand-in for Photon Realtime's Player, Room and RoomOptions: the one-client server's players and rooms.
 using System.Collections.Generic;
 
 namespace Photon.Realtime
 {
     public class Player
     {
-        public Player(int actorNumber, string nickName, bool isLocal)
+        public Player(int actorNumber, string nickName)
         {
             ActorNumber = actorNumber;
             NickName = nickName;
-            IsLocal = isLocal;
         }
 
         public int ActorNumber { get; internal set; }
         public string NickName { get; set; }
-        public bool IsLocal { get; }
     }
 
     public class RoomOptions
     {
         public int MaxPlayers { get; set; }
-    }
-
-    public class TypedLobby
-    {
     }
 
     public class Room

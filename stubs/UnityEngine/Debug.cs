@@ -15,11 +15,8 @@ namespace UnityEngine
         static string Str(object o) => o == null ? "Null" : Convert.ToString(o, CultureInfo.InvariantCulture);
 
         public static void Log(object message) => Line(Str(message));
-        public static void Log(object message, Object context) => Line(Str(message));
         public static void LogWarning(object message) => Line("Warning: " + Str(message));
-        public static void LogWarning(object message, Object context) => Line("Warning: " + Str(message));
         public static void LogError(object message) => Line("Error: " + Str(message));
-        public static void LogError(object message, Object context) => Line("Error: " + Str(message));
 
         public static void LogException(Exception e)
         {

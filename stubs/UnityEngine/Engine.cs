@@ -62,7 +62,7 @@ namespace UnityEngine
             Camera.ResetState();
             EventSystems.EventSystem.ResetState();
             UI.InputField.focused = null;
-            hover = null; mouseDownObject = null;
+            hover = null;
         }
 
         static void MarkDestroyed(GameObject go)
@@ -186,7 +186,7 @@ namespace UnityEngine
         internal class Messages
         {
             public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
-            public MethodInfo OnMouseEnter, OnMouseOver, OnMouseExit, OnMouseDown, OnMouseUp;
+            public MethodInfo OnMouseEnter, OnMouseOver, OnMouseExit;
             public MethodInfo OnTriggerEnter, OnTriggerExit;
         }
         static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
@@ -433,7 +433,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && go.transform.parentInternal == null && !go.dontDestroy) DestroyNow(go);
-            hover = null; mouseDownObject = null;
+            hover = null;
             currentScene = index;
             var created = new List<GameObject>();
             var outer = buildCollector;
@@ -546,7 +546,7 @@ namespace UnityEngine
 
         // ---------------- mouse messages ----------------
 
-        static GameObject hover, mouseDownObject;
+        static GameObject hover;
 
         static void MouseMessages()
         {
@@ -561,17 +561,6 @@ namespace UnityEngine
                 if (hover != null) SendToObject(hover, m => m.OnMouseEnter, null, true);
             }
             if (hover != null) SendToObject(hover, m => m.OnMouseOver, null, true);
-            if (Input.GetMouseButtonDown(0) && hover != null)
-            {
-                mouseDownObject = hover;
-                SendToObject(hover, m => m.OnMouseDown, null, true);
-            }
-            if (Input.GetMouseButtonUp(0) && !Object.IsNull(mouseDownObject))
-            {
-                GameObject down = mouseDownObject;
-                mouseDownObject = null;
-                SendToObject(down, m => m.OnMouseUp, null, true);
-            }
         }
     }
 }

@@ -90,7 +90,6 @@ namespace UnityEngine
 
         static bool TryKey(string s, out KeyCode k)
         {
-            if (s.Length == 1 && char.IsDigit(s[0])) s = "Alpha" + s;
             if (s.Equals("Enter", StringComparison.OrdinalIgnoreCase)) s = "Return";
             if (s.Equals("Esc", StringComparison.OrdinalIgnoreCase)) s = "Escape";
             return Enum.TryParse(s, true, out k) && !int.TryParse(s, out _);

@@ -60,12 +60,10 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Engine.CloneObject(original, null, null, null, false);
         public static Object Instantiate(Object original, Transform parent) => Engine.CloneObject(original, null, null, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.CloneObject(original, null, null, parent, instantiateInWorldSpace);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.CloneObject(original, position, rotation, null, true);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.CloneObject(original, position, rotation, parent, true);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
     }

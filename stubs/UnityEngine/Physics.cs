@@ -57,8 +57,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -96,14 +94,8 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             Cast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
 
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Cast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction, out _);
-
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
             Cast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction, out hitInfo);
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Cast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction, out _);
 
         static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q, out RaycastHit hit)
         {
@@ -118,18 +110,18 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (c.isTrigger && !hitTriggers) continue;
                 Bounds b = c.bounds;
-                if (!Slab(origin, d, b.min, b.max, out float t, out Vector3 normal)) continue;
+                if (!Slab(origin, d, b.min, b.max, out float t)) continue;
                 if (t > maxDistance || t >= best) continue;
                 best = t;
-                hit = new RaycastHit { collider = c, distance = t, point = origin + d * t, normal = normal };
+                hit = new RaycastHit { collider = c, point = origin + d * t };
             }
             return hit.collider != null;
         }
 
         // Entry distance of a ray into a box; false if it misses or starts inside.
-        static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter, out Vector3 normal)
+        static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter)
         {
-            tEnter = float.NegativeInfinity; normal = Vector3.zero;
+            tEnter = float.NegativeInfinity;
             float tExit = float.PositiveInfinity;
             for (int axis = 0; axis < 3; axis++)
             {
@@ -140,13 +132,8 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
-                float sign = -1;
-                if (t1 > t2) { (t1, t2) = (t2, t1); sign = 1; }
-                if (t1 > tEnter)
-                {
-                    tEnter = t1;
-                    normal = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
-                }
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > tEnter) tEnter = t1;
                 if (t2 < tExit) tExit = t2;
             }
             return tEnter >= 0 && tEnter <= tExit;

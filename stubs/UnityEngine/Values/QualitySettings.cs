@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.QualitySettings, ShadowQuality and AnisotropicFiltering: the quality levels and options, holding their values.
-using System;
-
+// Stand-in for UnityEngine.QualitySettings, ShadowQuality and AnisotropicFiltering: the quality level names, and the options holding their values.
 namespace UnityEngine
 {
     public enum ShadowQuality
@@ -20,13 +18,11 @@ namespace UnityEngine
     public static class QualitySettings
     {
         private static readonly string[] levelNames = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        private static int level = levelNames.Length - 1;
 
         public static string[] names => (string[])levelNames.Clone();
 
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) =>
-            level = Math.Clamp(index, 0, levelNames.Length - 1);
+        // Nothing here renders, so a level has nothing to change.
+        public static void SetQualityLevel(int index) { }
 
         public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
         public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
