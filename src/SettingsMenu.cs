@@ -237,8 +237,6 @@ public class SettingsMenu : Window
 
         graphicsQuality.AddOptions(optionDatas);
         graphicsQuality.RefreshShownValue();
-        graphicsQuality.value = settings.quality;
-        graphicsQuality.RefreshShownValue();
     }
 
     /// <summary>
