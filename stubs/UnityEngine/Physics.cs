@@ -39,7 +39,7 @@ namespace UnityEngine
             {
                 Vector3 s = transform.lossyScale;
                 Quaternion r = transform.rotation;
-                Vector3 c = transform.position + r * Vector3.Scale(center, s);
+                Vector3 c = transform.TransformPoint(center);
                 // The world box around the turned box: each turned edge adds its reach on every axis.
                 Vector3 x = r * new Vector3(size.x * s.x, 0, 0), y = r * new Vector3(0, size.y * s.y, 0), z = r * new Vector3(0, 0, size.z * s.z);
                 return new Bounds(c, new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x),
