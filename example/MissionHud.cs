@@ -150,9 +150,9 @@ public static class MissionHud
         ActionButton b = bg.gameObject.AddComponent<ActionButton>();
         button.onClick.AddListener(b.TriggerAction);
         Inspector.Set(b, "actionImage", Img("ActionIcon", bg.transform));
-        Inspector.Set(b, "indexText", Txt("ActionKey", bg.transform));
+        Inspector.Set(b, "indexText", MenuScenes.Label("ActionKey", bg.transform, ""));
         Inspector.Set(b, "cooldownImage", Img("CooldownOverlay", bg.transform));
-        Inspector.Set(b, "cooldownText", Txt("CooldownTurns", bg.transform));
+        Inspector.Set(b, "cooldownText", MenuScenes.Label("CooldownTurns", bg.transform, ""));
         return bg.gameObject;
     }).GetComponent<ActionButton>();
 
@@ -385,22 +385,13 @@ public static class MissionHud
         return img;
     }
 
-    static Text Txt(string name, Transform parent, string text = "")
-    {
-        GameObject go = new GameObject(name);
-        Text t = go.AddComponent<Text>();
-        t.text = text;
-        if (parent != null) go.transform.SetParent(parent, false);
-        return t;
-    }
-
     /// <summary>A button with a text label (none if null), hover and click sounds, and its click listener.</summary>
     static Button Btn(string name, Transform parent, string label, UnityAction onClick)
     {
         Image img = Img(name, parent);
         Button b = img.gameObject.AddComponent<Button>();
         img.gameObject.AddComponent<ButtonHandler>();
-        if (label != null) Txt(name + "Label", img.transform, label);
+        if (label != null) MenuScenes.Label(name + "Label", img.transform, label);
         b.onClick.AddListener(onClick);
         return b;
     }
