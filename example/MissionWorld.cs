@@ -112,8 +112,11 @@ public static class MissionWorld
         Inspector.Set(destroy, "description", "Destroy the generator");
         Inspector.Set(destroy, "targets", new[] { generator });
 
+        ObjectiveKill kill = new GameObject("Objective_Kill").AddComponent<ObjectiveKill>();
+        Inspector.Set(kill, "description", "Take down the enemies");
+
         Mission mission = new GameObject("Mission").AddComponent<Mission>();
-        Inspector.Set(mission, "objectives", new List<Objective> { hack, destroy, relay, extraction });
+        Inspector.Set(mission, "objectives", new List<Objective> { hack, destroy, relay, extraction, kill });
         Inspector.Set(mission, "squadStartingPoses", new[] { new Vector3Int(1, 0, 1), new Vector3Int(2, 0, 1), new Vector3Int(1, 0, 2), new Vector3Int(2, 0, 2) });
     }
 

@@ -4,9 +4,18 @@ public class ObjectiveKill : Objective
 {
     int enemies;
 
-    void Setup()
+    /// <summary>
+    /// Counts the enemies registered on the board; the UnitManager runs it once the level's
+    /// enemies are all registered.
+    /// </summary>
+    public void Setup()
     {
+        enemies = UnitManager.instance.GetAllEnemyUnits().Count;
+    }
 
+    public void EnemySummoned()
+    {
+        enemies++;
     }
 
     public void EnemyKilled()
@@ -16,7 +25,7 @@ public class ObjectiveKill : Objective
 
     public override void CheckObjective()
     {
-        // Starts at zero, so it completes on the first check unless set elsewhere.
+        // Completes once every counted enemy is down.
         if (enemies <= 0)
             SetCompleted();
     }

@@ -1120,6 +1120,8 @@ public class Unit : MonoBehaviourPunCallbacks
                 Board.GetTileAtCoordinate(coords).unit = null;
                 UnitManager.instance.RemoveEnemyFromSight(this);
                 UnitManager.instance.CheckUnitSights();
+                foreach (ObjectiveKill objective in FindObjectsOfType<ObjectiveKill>())
+                    objective.EnemyKilled();
                 Destroy(unitFlag.gameObject, 1.5f);
                 this.enabled = false;
                 // Every attacker still queued on a downed enemy drops its combo state, so none of

@@ -871,6 +871,13 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
     {
 
         unitlistKI.Add(unitToAdd);
+        // Once the level's last enemy is registered, the kill objectives count them.
+        if (!enemiesInitialized && unitlistKI.Count >= totalEnemies)
+        {
+            enemiesInitialized = true;
+            foreach (ObjectiveKill objective in FindObjectsOfType<ObjectiveKill>())
+                objective.Setup();
+        }
         if (PhotonNetwork.IsMasterClient)
         {
             currentEnemyID++;
@@ -888,6 +895,8 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
     public void AddSummonedToList(Unit unitToAdd, int[] coords)
     {
         unitlistKI.Add(unitToAdd);
+        foreach (ObjectiveKill objective in FindObjectsOfType<ObjectiveKill>())
+            objective.EnemySummoned();
         currentEnemyID++;
         unitToAdd.Setup(currentEnemyID, 0, UNIT_TYPE.ENEMY, coords);
     }

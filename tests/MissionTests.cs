@@ -27,7 +27,7 @@ public class MissionTests
         Assert.Equal(3, enemies.Select(e => e.id).Where(id => id > 0).Distinct().Count());
         Assert.Same(Foe("Enemy_Priest"), At(9, 11).unit);
         Assert.Equal(squad, Hud("unitInfoPanelsOwn").GetComponentsInChildren<HUDUnitElement>(true).Select(e => e.Unit));
-        Assert.Equal(new[] { "Hack the access point", "Destroy the generator", "Reach the relay station", "Bring the squad to the extraction zone" },
+        Assert.Equal(new[] { "Hack the access point", "Destroy the generator", "Reach the relay station", "Bring the squad to the extraction zone", "Take down the enemies" },
             Hud("objectivesInfo").GetComponentsInChildren<Toggle>().Select(t => t.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
         Assert.Same(squad[0], Me.GetSelectedUnit());
         Assert.True(Get<bool>(Me, "hasControl"));
@@ -116,6 +116,8 @@ public class MissionTests
     public void ObjectivesTickAsTheyAreMetAndAllMetShowsTheWinScreen()
     {
         Play.ToMission();
+        var objectives = Play.Find<Mission>().GetObjectives();
+        Assert.False(objectives[4].Fulfilled);                   // the briefing's end checked it while the enemies stand
         Play.Run(@"mouse 3 2
             click
             wait 8
@@ -154,13 +156,20 @@ public class MissionTests
             wait 0.2
             click 1
             wait 8");
-        var objectives = Play.Find<Mission>().GetObjectives();
         Toggle[] ticks = Hud("objectivesInfo").GetComponentsInChildren<Toggle>();
-        Assert.Equal("True True True False", string.Join(" ", objectives.Select(o => o.Fulfilled)));
-        Assert.Equal("True True True False", string.Join(" ", ticks.Select(t => t.isOn)));
+        Assert.Equal("True True True False False", string.Join(" ", objectives.Select(o => o.Fulfilled)));
+        Assert.Equal("True True True False False", string.Join(" ", ticks.Select(t => t.isOn)));
         Assert.False(Hud("winScreen").activeSelf);
 
-        Play.Run("ui EndTurnButton\nwait 5\nmouse 2 2\nclick\nmouse 1 6\nclick\nwait 4");
+        // Every enemy on the board goes down, the last one after a check
+        Play.Run("ui EndTurnButton\nwait 5");
+        var foes = UnitManager.instance.GetAllEnemyUnits().Where(foe => foe.GetResolve()[0] > 0).ToList();
+        foreach (Unit foe in foes.Skip(1))
+            foe.GetHit(99, false);
+        Play.Find<Mission>().CheckObjectives();
+        Assert.False(objectives[4].Fulfilled);
+        foes[0].GetHit(99, false);
+        Play.Run("mouse 2 2\nclick\nmouse 1 6\nclick\nwait 4");
         Assert.All(objectives, o => Assert.True(o.Fulfilled));
         Assert.All(ticks, t => Assert.True(t.isOn));
         Assert.True(Hud("winScreen").activeSelf);
@@ -270,6 +279,13 @@ public class MissionTests
         Assert.Equal((4, 1), (enemies.Count, priest.GetCooldown));
         Play.Run("ui EndTurnButton\nwait 15");
         Assert.Equal((5, 2), (enemies.Count, priest.GetCooldown));
+
+        // The summoned enemies count for the kill objective too
+        Objective kill = GameObject.Find("Objective_Kill").GetComponent<Objective>();
+        foreach (Unit foe in enemies.Take(3))
+            foe.GetHit(99, false);
+        kill.CheckObjective();
+        Assert.False(kill.Fulfilled);
     }
 
     [Fact]
