@@ -93,6 +93,7 @@ public static class MissionWorld
         // The opening briefing (no zone): the HUD plays it once it is set up, and its end lets the heroes speak.
         LevelEvent briefing = new GameObject("Event_Briefing").AddComponent<LevelEvent>();
         briefing.triggeredEvents = new UnityEvent();
+        briefing.lockControls = true;
         briefing.dialogue = new[]
         {
             Line<Dialogue>(UNIT_TYPE.TYRONE, "Reach the relay, hack the vault and take out the generator.", 1.5f),
