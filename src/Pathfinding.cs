@@ -31,8 +31,8 @@ public class Pathfinding : MonoBehaviour
             List<Tile> uptWay = Pathfinding.GetAStarPath(startTile, targetLift, moveRange);
 
 
-            //no way up found
-            if (uptWay == null || uptWay.Count <= 0) { return null; }
+            //no way up found; an empty way means the unit already stands on the lift
+            if (uptWay == null) { return null; }
             // The tile one step up in the third coordinate is where the unit comes out of the
             // lift. It is added to the first leg by hand, and the second leg starts from it, so it
             // appears only once in the joined route.
@@ -192,9 +192,9 @@ public class Pathfinding : MonoBehaviour
             Tile currentTile = openList[0];
             for (int i = 1; i < openList.Count; i++)
             {
-                // A tile replaces the current pick only if its fCost is not higher and its hCost
-                // is strictly lower. Ties keep the earlier entry.
-                if (openList[i].fCost <= currentTile.fCost && openList[i].hCost < currentTile.hCost)
+                // The lowest fCost is expanded first; on equal fCost the lower hCost wins. Full
+                // ties keep the earlier entry.
+                if (openList[i].fCost < currentTile.fCost || openList[i].fCost == currentTile.fCost && openList[i].hCost < currentTile.hCost)
                 {
                     currentTile = openList[i];
                 }
@@ -310,8 +310,8 @@ public class Pathfinding : MonoBehaviour
             {
                 //get the path from start to destination
                 List<Tile> pathToCheck = Pathfinding.GetPath(startCoords, tile.coordinates, range);
-                //add tiles if there is a path found
-                if (pathToCheck != null)
+                //add tiles if there is a path found within the movement range
+                if (pathToCheck != null && pathToCheck.Count <= range)
                 {
                     foreach (Tile tileToCheck in pathToCheck)
                     {

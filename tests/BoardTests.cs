@@ -86,6 +86,11 @@ public class BoardTests
         Assert.Equal("3,2,0 4,2,0 4,2,1 5,2,1", Names(Pathfinding.GetPath(new[] { 2, 2, 0 }, new[] { 5, 2, 1 }, 20)));
         Assert.Equal("4,2,1 3,2,1 3,2,0 2,2,0 1,2,0", Names(Pathfinding.GetPath(new[] { 5, 2, 1 }, new[] { 1, 2, 0 }, 20)));
         Assert.Null(Pathfinding.GetPath(new[] { 0, 0, 0 }, new[] { 1, 1, 0 }, 20));
+        Assert.DoesNotContain(At(5, 2, 1), Pathfinding.GetAllReachableTiles(new[] { 2, 2, 0 }, 3));
+        Assert.Contains(At(5, 2, 1), Pathfinding.GetAllReachableTiles(new[] { 2, 2, 0 }, 4));
+
+        At(1, 0, 0).unit = At(2, 2, 0).unit = new GameObject("Unit").AddComponent<Unit>();
+        Assert.Equal("2,4,0 1,3,0 0,2,0 0,1,0 0,0,0", Names(Pathfinding.GetPath(new[] { 3, 4, 0 }, new[] { 0, 0, 0 }, 20)));
     }
 
     [Fact]
