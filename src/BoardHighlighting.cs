@@ -294,6 +294,7 @@ public class BoardHighlighting : MonoBehaviourPunCallbacks
         else
         {
             ResetMovePath(selectedUnit.GetUnitPackage());
+            ResetEnvironmentHighlights();
         }
 
         SetTargetToTile(tile.coordinates, selectedUnit.GetUnitPackage());
