@@ -55,6 +55,7 @@ public class AidAbility : CustomAbility, IAbility
         }
         // Costs all remaining action points though only one is required.
         ownUnit.UseAllActionPoints();
+        uses--;
         currentCooldown = cooldown;
         IngameHUD.instance.UpdateUnitActionPoints(ownUnit, ownUnit.GetActionPoints());
         UnitManager.instance.AidUnit(targetUnit,healingAmount);

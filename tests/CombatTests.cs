@@ -164,9 +164,15 @@ public class CombatTests
     {
         Play.ToMission();
         Unit tyrone = Hero(UNIT_TYPE.TYRONE), lilith = Hero(UNIT_TYPE.LILITH);
+        ((AidAbility)tyrone.abilities[1]).SetUses(1);
         lilith.GetHit(20, false);
         Play.Run("wait 0.5\nbutton Action2\nmouse 1 2\nwait 0.2\nclick 1\nwait 0.5");
         Assert.Equal((4, 0), (lilith.GetResolve()[0], tyrone.GetActionPoints()));
+        // Its one use is spent: the next turn Tyrone's aid is refused.
+        Play.Run("ui EndTurnButton\nwait 15");
+        lilith.GetHit(20, false);
+        Play.Run("mouse 1 1\nclick\nbutton Action2\nmouse 1 2\nwait 0.2\nclick 1\nwait 0.5");
+        Assert.Equal((0, 1), (lilith.GetResolve()[0], tyrone.GetActionPoints()));
     }
 
     // Guard at (4,5) low cover, (7,4) high cover, (4,3) flanked, (4,9) open; Tyrone short, Lilith medium, Gideon long range; (10,1,1) high ground.
