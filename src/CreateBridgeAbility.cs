@@ -16,7 +16,8 @@ public class CreateBridgeAbility : CustomAbility, IAbility {
         if (!base.Prepare(ownUnit)) {
             return false;
         }
-        // During cooldown it still reports success but opens no widget.
+        // IsAvailable already refuses during cooldown, so the widget opens whenever Prepare
+        // succeeds.
         if (this.currentCooldown <= 0) {
             EnableInvisibleTiles(ownUnit);
             this.aimedAbilityRange = Instantiate(this.aimedAbilityRangePrefab);
@@ -28,8 +29,10 @@ public class CreateBridgeAbility : CustomAbility, IAbility {
     }
 
     public override bool IsAvailable(Unit owner) {
-        // The base result is ignored; only the unit type and the remaining bridge capacity decide.
-        base.IsAvailable(owner);
+        // Besides the base checks, only Lilith with remaining bridge capacity can use it.
+        if (!base.IsAvailable(owner)) {
+            return false;
+        }
         if (!owner.GetComponent<LilithUnit>()) {
             return false;
         }

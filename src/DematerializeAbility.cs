@@ -22,8 +22,9 @@ public class DematerializeAbility : CustomAbility, IAbility
 
     public override bool IsAvailable(Unit owner)
     {
-        // The base availability result is ignored; only the bridge checks decide.
-        base.IsAvailable(owner);
+        // Besides the base checks, only Lilith with free bridges can use it.
+        if (!base.IsAvailable(owner))
+            return false;
 
         if (!owner.GetComponent<LilithUnit>())
             return false;

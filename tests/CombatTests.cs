@@ -120,6 +120,8 @@ public class CombatTests
         Play.Run("button Action5\nmouse 0 3\nwait 0.2\nclick 1\nwait 0.5");
         Assert.True(At(0, 3).isWalkable());
         Assert.Equal("BridgeTile(Clone)", At(0, 3).environment.name);
+        // With her action spent and the bridge cooling down, neither bridge ability is available.
+        Assert.Equal((false, false), (lilith.abilities[4].IsAvailable(lilith), lilith.abilities[5].IsAvailable(lilith)));
         Play.Run("ui EndTurnButton\nwait 15\nmouse 1 2\nclick\nbutton Action6\nbutton Action6\nwait 0.5");
         Assert.True(At(0, 3).isHidden);
         Assert.False(At(0, 3).isWalkable());
