@@ -39,7 +39,7 @@ public class NathanUnit : Unit
     {
         bool visibility = true;
 
-        if (tile == null && tile.environment == null)
+        if (tile == null)
             return false;
 
         Vector3 ownUnitTransform = aric.transform.position + Vector3.up;

@@ -133,6 +133,7 @@ public class CombatTests
         Play.ToMission();
         Unit nathan = Hero(UNIT_TYPE.NATHAN);
         ARIC aric = Play.Find<ARIC>();
+        Assert.False(((NathanUnit)nathan).CheckTileVisibilityAric(null));
         Play.Run("wait 0.5\nmouse 2 2\nclick\nbutton Action5\nmouse 3 0\nwait 0.2\nclick 1\nwait 8");
         Assert.True(Play.Find<ObjectiveHack>().Fulfilled);
         Assert.Equal(0, At(6, 5).Height);
