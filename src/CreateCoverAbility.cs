@@ -44,6 +44,7 @@ public class CreateCoverAbility : CustomAbility, IAbility {
         UnitManager.instance.CreateCover(ownUnit, tile, this.level);
         this.coverTile = tile;
         currentCooldown = cooldown;
+        currentDuration = duration;
         // The action bar is refreshed before Reset so it shows the cooldown.
         IngameHUD.instance.SetActionBar(ownUnit);
         Reset(ownUnit);

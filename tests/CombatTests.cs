@@ -222,6 +222,9 @@ public class CombatTests
         Assert.True(cover.Prepare(lilith));
         Assert.False(cover.SetInput(lilith, At(5, 2)));
         Assert.Equal((1, 0), (lilith.GetActionPoints(), cover.currentCooldown));
+        cover.duration = 2;
+        Assert.True(cover.SetInput(lilith, At(2, 4)));
+        Assert.Equal((2, 2), (cover.currentCooldown, cover.currentDuration));
 
         Assert.True(frenzy.Prepare(tyrone));
         Assert.True(frenzy.SetInput(tyrone, tyrone));
