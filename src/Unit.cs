@@ -214,7 +214,7 @@ public class Unit : MonoBehaviourPunCallbacks
 
         currentActions -= cost;
         if (cost < 2)
-            currentMobility =  Mathf.CeilToInt(currentMobility / 2);
+            currentMobility =  Mathf.CeilToInt(currentMobility / 2f);
         // The move range is rebuilt from the new mobility, then the board highlight is cleared.
         SetMoveRange();
         ResetMoveRange();

@@ -98,7 +98,8 @@ public class CombatTests
         Assert.All(UnitManager.instance.GetAllPlayerUnits(), u => Assert.Contains(u.Effects, e => e.EffectName == "Inspired"));
         Assert.Equal(new[] { "Inspired", "Defending" }, lilith.Effects.Select(e => e.EffectName));
         Assert.Equal(2, Icons(lilith));
-        Assert.Equal(75, tyrone.GetModifiedAttributes().aim);
+        // Inspire's action halves the mobility of 5 + 8 outside battle, rounding up.
+        Assert.Equal((75, 7), (tyrone.GetModifiedAttributes().aim, tyrone.GetModifiedAttributes().mobility));
 
         Play.Run("ui EndTurnButton\nwait 15\nmouse 1 1\nclick\nbutton Action5\nbutton Action5\nwait 0.5");
         Assert.Contains(tyrone.Effects, e => e.EffectName == "Frenzy");
