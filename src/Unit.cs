@@ -926,6 +926,9 @@ public class Unit : MonoBehaviourPunCallbacks
             }
 
             flanking = xFlank || yFlank;
+            // A cover that still shields the target stops the flank, whatever the others do.
+            if (!flanking)
+                break;
         }
         
         return flanking;

@@ -204,6 +204,10 @@ public class CombatTests
             Inspector.Set(guard, "comboStack", 3);
             AttackStats stats = gideon.GetAttackStats();
             Assert.Equal((90, 45, 6), (stats.hitChance, stats.critChance, stats.maxDamage));
+            // At (5,4) between the crates and the middle wall, the wall shields the guard from the east.
+            Place(gideon, 6, 8);
+            Place(guard, 5, 4);
+            Assert.False(gideon.GetTargetFlanked(guard));
         }
         finally
         {
