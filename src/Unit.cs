@@ -1229,7 +1229,7 @@ public class Unit : MonoBehaviourPunCallbacks
     private bool CheckIfAttackable (Tile ownTile, Unit unit) {
         Tile otherTile = Board.GetTileAtCoordinate(unit.coords);
         
-        Vector3 start = this.gameObject.transform.position + Vector3.up;
+        Vector3 start = ownTile.transform.position + new Vector3(0, pathOffsetY, 0) + Vector3.up;
         Vector3 end = unit.transform.position + Vector3.up;
         RaycastHit c;
 
@@ -1256,13 +1256,13 @@ public class Unit : MonoBehaviourPunCallbacks
             if (CheckIfAttackable(Board.GetTileAtCoordinate(coords), enemy)) {
                 if (!enemiesInOwnSight.Contains(enemy))
                     enemiesInOwnSight.Add(enemy);
-                else if (vantages.Count > 0) {
-                    // Check vantages if enemy is already contained
-                    foreach (Vantage vantage in vantages) {
-                        // In case main tile is not attackable, look at popout tiles and check if enemy is in range from those
-                        if (CheckIfAttackable(vantage.tile, enemy) && !enemiesInOwnSight.Contains(enemy)) {
-                            enemiesInOwnSight.Add(enemy);
-                        }
+            }
+            else if (vantages.Count > 0) {
+                // Check vantages if the main tile can't attack the enemy
+                foreach (Vantage vantage in vantages) {
+                    // In case main tile is not attackable, look at popout tiles and check if enemy is in range from those
+                    if (CheckIfAttackable(vantage.tile, enemy) && !enemiesInOwnSight.Contains(enemy)) {
+                        enemiesInOwnSight.Add(enemy);
                     }
                 }
             }

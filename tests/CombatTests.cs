@@ -49,6 +49,12 @@ public class CombatTests
         Assert.Null(Board.GetTileAtCoordinate(target.coords).unit);
         Assert.DoesNotContain(target, UnitManager.instance.GetEnemiesInSight());
         Assert.DoesNotContain(target, gideon.GetEnemiesInSight());
+
+        // Behind the platform at (8,2) the guard at (11,4) can only be shot from the pop-out tile (8,3).
+        Place(gideon, 8, 2);
+        Place(first, 11, 4);
+        gideon.CheckOwnSight();
+        Assert.Contains(first, gideon.GetEnemiesInSight());
     }
 
     [Fact]
