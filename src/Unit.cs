@@ -341,17 +341,19 @@ public class Unit : MonoBehaviourPunCallbacks
             selectionHighlight.transform.rotation = selectionHighlightStandardRotation;
     }
 
+    bool aimTurned;
     public void SetAimingState(bool aiming) {
         animator?.SetBool("isAiming", aiming);
         if (type == UNIT_TYPE.ENGINEER) {
             if (aiming) {
                 // The engineer model is turned 90 degrees on top of facing the target. Turning aim
-                // off reverses that turn.
+                // off reverses that turn, once.
                 transform.LookAt(new Vector3(currentTarget.transform.position.x, transform.position.y, currentTarget.transform.position.z));
                 transform.Rotate(0, 90, 0);
              }
-             else
+             else if (aimTurned)
                 transform.Rotate(0, -90, 0);
+            aimTurned = aiming;
         }
 
     }
@@ -795,9 +797,9 @@ public class Unit : MonoBehaviourPunCallbacks
 
     public void ResetAttack () {
         if (type == UNIT_TYPE.ENGINEER) {
-            // Undoes the engineer's 90 degree aim turn. Enemies stop here and skip the HUD and
-            // ability reset.
-            this.transform.Rotate(0, -90, 0);
+            // Undoes the engineer's 90 degree aim turn unless the shot already did. Enemies stop
+            // here and skip the HUD and ability reset.
+            SetAimingState(false);
         }
         if (type == UNIT_TYPE.ENEMY)
             return;

@@ -83,6 +83,9 @@ public class CombatTests
         Play.Run("mouse 1 1\nclick\nbutton Action1\nwait 0.3\nui FireButton\nwait 14");
         Assert.Equal((0, 0), (tyrone.GetActionPoints(), nathan.GetActionPoints()));
         Assert.False(target.IsComboTargeted());
+        // Tyrone's 90 degree aim turn is undone once: out of cover he ends facing the target.
+        Vector3 toTarget = target.transform.position - tyrone.transform.position;
+        Assert.True(Quaternion.LookRotation(new Vector3(toTarget.x, 0, toTarget.z)) == tyrone.transform.rotation);
         Assert.Contains("[audio] Tyrone_WeaponShot", Play.Log.ToString());
         Assert.Contains("[audio] Nathan_WeaponShot", Play.Log.ToString());
     }
