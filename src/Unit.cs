@@ -590,7 +590,7 @@ public class Unit : MonoBehaviourPunCallbacks
             transform.position = Vector3.Lerp(transform.position, target, time);
             Quaternion lookRot = Quaternion.LookRotation(target - transform.position);
             if (type == UNIT_TYPE.ENGINEER)
-                lookRot.y += 90;
+                lookRot *= Quaternion.Euler(0, 90, 0);
             transform.rotation = Quaternion.Slerp(transform.rotation, lookRot, 2f*Time.deltaTime);
             time += Time.deltaTime;
 

@@ -50,11 +50,16 @@ public class CombatTests
         Assert.DoesNotContain(target, UnitManager.instance.GetEnemiesInSight());
         Assert.DoesNotContain(target, gideon.GetEnemiesInSight());
 
-        // Behind the platform at (8,2) the guard at (11,4) can only be shot from the pop-out tile (8,3).
-        Place(gideon, 8, 2);
+        // Behind the platform at (8,2) an enemy at (11,4) can only be shot from the pop-out tile (8,3).
+        Unit tyrone = Hero(UNIT_TYPE.TYRONE);
+        Place(tyrone, 8, 2);
         Place(first, 11, 4);
-        gideon.CheckOwnSight();
-        Assert.Contains(first, gideon.GetEnemiesInSight());
+        tyrone.CheckOwnSight();
+        Assert.Contains(first, tyrone.GetEnemiesInSight());
+        // He steps out to it (facing north) turned about 90 degrees like his aim, before the shot.
+        Play.Run("mouse 8 2\nclick\nbutton Action1\nwait 0.3\nui FireButton\nwait 1.2");
+        Assert.Same(first, tyrone.GetCurrentTarget());
+        Assert.InRange(tyrone.transform.eulerAngles.y, 90f, 100f);
     }
 
     [Fact]
