@@ -193,7 +193,7 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
 
         for (int i = 0; i < ammount; i++)
         {
-            int[] coords = { UnityEngine.Random.Range(0, width - 1), UnityEngine.Random.Range(0, height - 1), UnityEngine.Random.Range(0, depth - 1) };
+            int[] coords = { UnityEngine.Random.Range(0, width), UnityEngine.Random.Range(0, height), UnityEngine.Random.Range(0, depth) };
             photonView.RPC("RpcSpawnUnit", RpcTarget.AllBufferedViaServer, coords, playernumber, UNIT_TYPE.ENEMY);
         }
     }
@@ -784,7 +784,7 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
         List<Unit> units = GetAllUnits();
         foreach (Unit unit in units)
         {
-            if (unit.id == id)
+            if (unit.id == id && unit.owner == owner)
             {
                 return unit;
             }
@@ -1042,11 +1042,13 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
         List<Unit> ownUnits = GetAllPlayerUnits();
         foreach (Unit unit in ownUnits)
         {
+            bool inRange = true;
             foreach (Tile tile in neighbourTiles)
             {
-                if (!unit.reachableTiles.Contains(tile)) return;
+                if (!unit.reachableTiles.Contains(tile)) inRange = false;
             }
-            unit.reachableTiles.Add(newTile);
+            if (inRange)
+                unit.reachableTiles.Add(newTile);
 
         }
     }
