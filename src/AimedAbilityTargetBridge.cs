@@ -17,6 +17,12 @@ public class AimedAbilityTargetBridge : AimedAbilityTarget {
        HighlightTile(tile);
     }
 
+    // The previews are rebuilt without the tile left, so its piece goes with it.
+    protected override void UntargetTile(Tile tile) {
+        base.UntargetTile(tile);
+        HighlightTile(tile);
+    }
+
 
     /// <summary>
     /// Snaps to tile centres instead of the raw hit point; an occupied or out-of-range tile leaves
