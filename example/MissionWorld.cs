@@ -247,7 +247,7 @@ public static class MissionWorld
         Inspector.Set(unit, "weaponProjectile", MissionHud.Prefab("VFX/Projectile", () =>
         {
             GameObject projectile = new GameObject("Projectile");
-            Inspector.Set(projectile.AddComponent<Projectile>(), "speed", 0.5f);
+            Inspector.Set(projectile.AddComponent<Projectile>(), "speed", 25f);
             return projectile;
         }).GetComponent<Projectile>());
         var voices = ScriptableObject.CreateInstance<UnitVoiceContainer>();

@@ -21,9 +21,8 @@ public class Projectile : MonoBehaviour
     {
         if (flying)
         {
-            // MoveTowards steps a fixed distance each frame, not scaled by time, so flight time
-            // depends on frame rate.
-            transform.position = Vector3.MoveTowards(transform.position, targetPos, speed);
+            // The step is scaled by frame time, so speed is in units per second.
+            transform.position = Vector3.MoveTowards(transform.position, targetPos, speed * Time.deltaTime);
             // Exact equality holds because MoveTowards lands on the target once within one step.
             if (transform.position == targetPos)
             {
