@@ -214,7 +214,7 @@ public class Unit : MonoBehaviourPunCallbacks
 
         currentActions -= cost;
         if (cost < 2)
-            currentMobility =  Mathf.CeilToInt(currentMobility / 2);
+            currentMobility =  Mathf.CeilToInt(currentMobility / 2f);
         // The move range is rebuilt from the new mobility, then the board highlight is cleared.
         SetMoveRange();
         ResetMoveRange();
@@ -341,17 +341,19 @@ public class Unit : MonoBehaviourPunCallbacks
             selectionHighlight.transform.rotation = selectionHighlightStandardRotation;
     }
 
+    bool aimTurned;
     public void SetAimingState(bool aiming) {
         animator?.SetBool("isAiming", aiming);
         if (type == UNIT_TYPE.ENGINEER) {
             if (aiming) {
                 // The engineer model is turned 90 degrees on top of facing the target. Turning aim
-                // off reverses that turn.
+                // off reverses that turn, once.
                 transform.LookAt(new Vector3(currentTarget.transform.position.x, transform.position.y, currentTarget.transform.position.z));
                 transform.Rotate(0, 90, 0);
              }
-             else
+             else if (aimTurned)
                 transform.Rotate(0, -90, 0);
+            aimTurned = aiming;
         }
 
     }
@@ -588,7 +590,7 @@ public class Unit : MonoBehaviourPunCallbacks
             transform.position = Vector3.Lerp(transform.position, target, time);
             Quaternion lookRot = Quaternion.LookRotation(target - transform.position);
             if (type == UNIT_TYPE.ENGINEER)
-                lookRot.y += 90;
+                lookRot *= Quaternion.Euler(0, 90, 0);
             transform.rotation = Quaternion.Slerp(transform.rotation, lookRot, 2f*Time.deltaTime);
             time += Time.deltaTime;
 
@@ -795,9 +797,9 @@ public class Unit : MonoBehaviourPunCallbacks
 
     public void ResetAttack () {
         if (type == UNIT_TYPE.ENGINEER) {
-            // Undoes the engineer's 90 degree aim turn. Enemies stop here and skip the HUD and
-            // ability reset.
-            this.transform.Rotate(0, -90, 0);
+            // Undoes the engineer's 90 degree aim turn unless the shot already did. Enemies stop
+            // here and skip the HUD and ability reset.
+            SetAimingState(false);
         }
         if (type == UNIT_TYPE.ENEMY)
             return;
@@ -926,6 +928,9 @@ public class Unit : MonoBehaviourPunCallbacks
             }
 
             flanking = xFlank || yFlank;
+            // A cover that still shields the target stops the flank, whatever the others do.
+            if (!flanking)
+                break;
         }
         
         return flanking;
@@ -1226,7 +1231,7 @@ public class Unit : MonoBehaviourPunCallbacks
     private bool CheckIfAttackable (Tile ownTile, Unit unit) {
         Tile otherTile = Board.GetTileAtCoordinate(unit.coords);
         
-        Vector3 start = this.gameObject.transform.position + Vector3.up;
+        Vector3 start = ownTile.transform.position + new Vector3(0, pathOffsetY, 0) + Vector3.up;
         Vector3 end = unit.transform.position + Vector3.up;
         RaycastHit c;
 
@@ -1253,13 +1258,13 @@ public class Unit : MonoBehaviourPunCallbacks
             if (CheckIfAttackable(Board.GetTileAtCoordinate(coords), enemy)) {
                 if (!enemiesInOwnSight.Contains(enemy))
                     enemiesInOwnSight.Add(enemy);
-                else if (vantages.Count > 0) {
-                    // Check vantages if enemy is already contained
-                    foreach (Vantage vantage in vantages) {
-                        // In case main tile is not attackable, look at popout tiles and check if enemy is in range from those
-                        if (CheckIfAttackable(vantage.tile, enemy) && !enemiesInOwnSight.Contains(enemy)) {
-                            enemiesInOwnSight.Add(enemy);
-                        }
+            }
+            else if (vantages.Count > 0) {
+                // Check vantages if the main tile can't attack the enemy
+                foreach (Vantage vantage in vantages) {
+                    // In case main tile is not attackable, look at popout tiles and check if enemy is in range from those
+                    if (CheckIfAttackable(vantage.tile, enemy) && !enemiesInOwnSight.Contains(enemy)) {
+                        enemiesInOwnSight.Add(enemy);
                     }
                 }
             }

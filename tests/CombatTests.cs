@@ -49,6 +49,17 @@ public class CombatTests
         Assert.Null(Board.GetTileAtCoordinate(target.coords).unit);
         Assert.DoesNotContain(target, UnitManager.instance.GetEnemiesInSight());
         Assert.DoesNotContain(target, gideon.GetEnemiesInSight());
+
+        // Behind the platform at (8,2) an enemy at (11,4) can only be shot from the pop-out tile (8,3).
+        Unit tyrone = Hero(UNIT_TYPE.TYRONE);
+        Place(tyrone, 8, 2);
+        Place(first, 11, 4);
+        tyrone.CheckOwnSight();
+        Assert.Contains(first, tyrone.GetEnemiesInSight());
+        // He steps out to it (facing north) turned about 90 degrees like his aim, before the shot.
+        Play.Run("mouse 8 2\nclick\nbutton Action1\nwait 0.3\nui FireButton\nwait 1.2");
+        Assert.Same(first, tyrone.GetCurrentTarget());
+        Assert.InRange(tyrone.transform.eulerAngles.y, 90f, 100f);
     }
 
     [Fact]
@@ -77,6 +88,9 @@ public class CombatTests
         Play.Run("mouse 1 1\nclick\nbutton Action1\nwait 0.3\nui FireButton\nwait 14");
         Assert.Equal((0, 0), (tyrone.GetActionPoints(), nathan.GetActionPoints()));
         Assert.False(target.IsComboTargeted());
+        // Tyrone's 90 degree aim turn is undone once: out of cover he ends facing the target.
+        Vector3 toTarget = target.transform.position - tyrone.transform.position;
+        Assert.True(Quaternion.LookRotation(new Vector3(toTarget.x, 0, toTarget.z)) == tyrone.transform.rotation);
         Assert.Contains("[audio] Tyrone_WeaponShot", Play.Log.ToString());
         Assert.Contains("[audio] Nathan_WeaponShot", Play.Log.ToString());
     }
@@ -98,7 +112,8 @@ public class CombatTests
         Assert.All(UnitManager.instance.GetAllPlayerUnits(), u => Assert.Contains(u.Effects, e => e.EffectName == "Inspired"));
         Assert.Equal(new[] { "Inspired", "Defending" }, lilith.Effects.Select(e => e.EffectName));
         Assert.Equal(2, Icons(lilith));
-        Assert.Equal(75, tyrone.GetModifiedAttributes().aim);
+        // Inspire's action halves the mobility of 5 + 8 outside battle, rounding up.
+        Assert.Equal((75, 7), (tyrone.GetModifiedAttributes().aim, tyrone.GetModifiedAttributes().mobility));
 
         Play.Run("ui EndTurnButton\nwait 15\nmouse 1 1\nclick\nbutton Action5\nbutton Action5\nwait 0.5");
         Assert.Contains(tyrone.Effects, e => e.EffectName == "Frenzy");
@@ -120,6 +135,8 @@ public class CombatTests
         Play.Run("button Action5\nmouse 0 3\nwait 0.2\nclick 1\nwait 0.5");
         Assert.True(At(0, 3).isWalkable());
         Assert.Equal("BridgeTile(Clone)", At(0, 3).environment.name);
+        // With her action spent and the bridge cooling down, neither bridge ability is available.
+        Assert.Equal((false, false), (lilith.abilities[4].IsAvailable(lilith), lilith.abilities[5].IsAvailable(lilith)));
         Play.Run("ui EndTurnButton\nwait 15\nmouse 1 2\nclick\nbutton Action6\nbutton Action6\nwait 0.5");
         Assert.True(At(0, 3).isHidden);
         Assert.False(At(0, 3).isWalkable());
@@ -131,6 +148,7 @@ public class CombatTests
         Play.ToMission();
         Unit nathan = Hero(UNIT_TYPE.NATHAN);
         ARIC aric = Play.Find<ARIC>();
+        Assert.False(((NathanUnit)nathan).CheckTileVisibilityAric(null));
         Play.Run("wait 0.5\nmouse 2 2\nclick\nbutton Action5\nmouse 3 0\nwait 0.2\nclick 1\nwait 8");
         Assert.True(Play.Find<ObjectiveHack>().Fulfilled);
         Assert.Equal(0, At(6, 5).Height);
@@ -164,9 +182,15 @@ public class CombatTests
     {
         Play.ToMission();
         Unit tyrone = Hero(UNIT_TYPE.TYRONE), lilith = Hero(UNIT_TYPE.LILITH);
+        ((AidAbility)tyrone.abilities[1]).SetUses(1);
         lilith.GetHit(20, false);
         Play.Run("wait 0.5\nbutton Action2\nmouse 1 2\nwait 0.2\nclick 1\nwait 0.5");
         Assert.Equal((4, 0), (lilith.GetResolve()[0], tyrone.GetActionPoints()));
+        // Its one use is spent: the next turn Tyrone's aid is refused.
+        Play.Run("ui EndTurnButton\nwait 15");
+        lilith.GetHit(20, false);
+        Play.Run("mouse 1 1\nclick\nbutton Action2\nmouse 1 2\nwait 0.2\nclick 1\nwait 0.5");
+        Assert.Equal((0, 1), (lilith.GetResolve()[0], tyrone.GetActionPoints()));
     }
 
     // Guard at (4,5) low cover, (7,4) high cover, (4,3) flanked, (4,9) open; Tyrone short, Lilith medium, Gideon long range; (10,1,1) high ground.
@@ -194,6 +218,10 @@ public class CombatTests
             Inspector.Set(guard, "comboStack", 3);
             AttackStats stats = gideon.GetAttackStats();
             Assert.Equal((90, 45, 6), (stats.hitChance, stats.critChance, stats.maxDamage));
+            // At (5,4) between the crates and the middle wall, the wall shields the guard from the east.
+            Place(gideon, 6, 8);
+            Place(guard, 5, 4);
+            Assert.False(gideon.GetTargetFlanked(guard));
         }
         finally
         {
@@ -213,6 +241,9 @@ public class CombatTests
         Assert.True(cover.Prepare(lilith));
         Assert.False(cover.SetInput(lilith, At(5, 2)));
         Assert.Equal((1, 0), (lilith.GetActionPoints(), cover.currentCooldown));
+        cover.duration = 2;
+        Assert.True(cover.SetInput(lilith, At(2, 4)));
+        Assert.Equal((2, 2), (cover.currentCooldown, cover.currentDuration));
 
         Assert.True(frenzy.Prepare(tyrone));
         Assert.True(frenzy.SetInput(tyrone, tyrone));
