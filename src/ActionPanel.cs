@@ -194,6 +194,7 @@ public class ActionPanel : MonoBehaviour
                 break;
             case ActionPanelState.ABILITY:
                 comboButton.SetActive(false);
+                attackButton.SetActive(true);
                 ShowComboIcons(false);
                 attackButton.GetComponentInChildren<Text>().text = unit.abilities[unit.lastActiveAbility].name;
                 description.SetActive(true);

@@ -66,8 +66,11 @@ public class CombatTests
             click
             button Action1
             wait 0.3
-            ui TeamAttackButton
-            wait 0.5");
+            button Action4
+            wait 0.3");
+        // A joiner switching to an ability gets the panel's button for it
+        Assert.True(((GameObject)Inspector.Get(IngameHUD.instance.GetActionPanel(), "attackButton")).activeSelf);
+        Play.Run("button Action1\nwait 0.3\nui TeamAttackButton\nwait 0.5");
         Unit tyrone = Hero(UNIT_TYPE.TYRONE), nathan = Hero(UNIT_TYPE.NATHAN);
         Unit target = tyrone.GetCurrentTarget();
         Assert.Same(target, nathan.GetCurrentTarget());
