@@ -194,7 +194,7 @@ public class SettingsMenu : Window
         shadows.value = settings.shadows;
         vSync.isOn = settings.vSync;
         anisotropicFiltering.isOn = settings.anisotropicFiltering;
-        screenSize.value = settings.fullScreen ? 0 : settings.borderlessWindow ? 1 : 2;
+        screenSize.value = settings.borderlessWindow ? 1 : settings.fullScreen ? 0 : 2;
         // Applying the loaded value saves immediately, so the first load already writes the file
         // even if no key existed.
         SetAntialiasing(GetAliasing());
@@ -272,7 +272,7 @@ public class SettingsMenu : Window
     }
 
     /// <summary>
-    /// Only the exclusive mode counts as fullscreen; the windowed and borderless-window modes store
+    /// The exclusive and borderless-window modes count as fullscreen; the windowed mode stores
     /// false, and an index outside 0 to 2 still sets fullscreen true.
     /// </summary>
     public void ChangeScreenSize(int index)
@@ -282,7 +282,7 @@ public class SettingsMenu : Window
         {
             case 0: Screen.fullScreenMode = FullScreenMode.ExclusiveFullScreen; fullscreen = true;
                 break;
-            case 1: Screen.fullScreenMode = FullScreenMode.FullScreenWindow; fullscreen = false;
+            case 1: Screen.fullScreenMode = FullScreenMode.FullScreenWindow; fullscreen = true;
                 break;
             case 2: Screen.fullScreenMode = FullScreenMode.Windowed; fullscreen = false;
                 break;

@@ -101,6 +101,8 @@ public class MenuTests : System.IDisposable
         Assert.False(((ToggleController)Field(menu, "musicToggle")).isOn);
         Play.Run("ui Music");
         Assert.False(Bus("Music").Muted);
+        Play.Run("set ScreenMode 1");
+        Assert.Equal(FullScreenMode.FullScreenWindow, Screen.fullScreenMode);
         Play.Run("ui Voice\nui VSync\nset SfxVolume 0.3\nset Shadows 1\nset ScreenMode 2\nset Antialiasing 1");
 
         ToMenu(folder);
