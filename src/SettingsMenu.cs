@@ -192,8 +192,11 @@ public class SettingsMenu : Window
         antialiasing.value = GetAliasing();
         textureQuality.value = (int)settings.textureQuality;
         shadows.value = settings.shadows;
+        QualitySettings.shadows = (ShadowQuality)settings.shadows;
         vSync.isOn = settings.vSync;
+        QualitySettings.vSyncCount = settings.vSync ? 1 : 0;
         anisotropicFiltering.isOn = settings.anisotropicFiltering;
+        QualitySettings.anisotropicFiltering = settings.anisotropicFiltering ? AnisotropicFiltering.Enable : AnisotropicFiltering.Disable;
         screenSize.value = settings.borderlessWindow ? 1 : settings.fullScreen ? 0 : 2;
         // Applying the loaded value saves immediately, so the first load already writes the file
         // even if no key existed.

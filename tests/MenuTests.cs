@@ -105,7 +105,9 @@ public class MenuTests : System.IDisposable
         Assert.Equal(FullScreenMode.FullScreenWindow, Screen.fullScreenMode);
         Play.Run("ui Voice\nui VSync\nset SfxVolume 0.3\nset Shadows 1\nset ScreenMode 2\nset Antialiasing 1");
 
+        QualitySettings.vSyncCount = 1;         // a new start begins with the engine's own value
         ToMenu(folder);
+        Assert.Equal(0, QualitySettings.vSyncCount);
         menu = Play.Find<SettingsMenu>();
         Assert.Equal((true, false, 0.3f), (Bus("Voice").Muted, Bus("Music").Muted, Bus("Sfx").UserVolume));
         Assert.False(((ToggleController)Field(menu, "voiceToggle")).isOn || ((ToggleController)Field(menu, "vSync")).isOn);
