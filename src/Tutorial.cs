@@ -32,14 +32,14 @@ public class Tutorial : MonoBehaviour
     private bool firstStart = true;
 
     /// <summary>
-    /// True moves forward and false back; at either end the page stays put, but the buttons are
-    /// still refreshed.
+    /// True moves forward and false back; at either end, or forward where Next is disabled, the
+    /// page stays put, but the buttons are still refreshed.
     /// </summary>
     public void FlipPage(bool direction)
     {
         if (direction)
         {
-            if (currentPage + 1 < pages.Length)
+            if (currentPage + 1 < pages.Length && nextButton.interactable)
             {
                 pages[currentPage].SetActive(false);
                 pages[currentPage + 1].SetActive(true);

@@ -21,6 +21,9 @@ public class HudTests
         Assert.True(pages[0].activeSelf);
         Play.Run("ui TutorialNextButton\nkey RightArrow\nkey RightArrow\nkey A\nclick 1");
         Assert.Equal(new[] { 1 }, Enumerable.Range(0, pages.Length).Where(i => pages[i].activeSelf));
+        // Solo, page 8 of 9 is the last one keys and clicks reach
+        Play.Run("key RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nclick\nkey RightArrow");
+        Assert.Equal(new[] { 7 }, Enumerable.Range(0, pages.Length).Where(i => pages[i].activeSelf));
         Play.Run("ui TutorialCloseButton");
         Assert.DoesNotContain(pages, p => p.activeSelf);
         Assert.False(((GameObject)Inspector.Get(tutorial, "controlPanel")).activeSelf);
