@@ -53,13 +53,13 @@ public class UnitFlag : UnitInfoElement
             // becomes "12!".
             damageFeedbackText.text = (damage).ToString() + "!";
             damageFeedbackText.color = GameManager.Instance.GameColors.CriticalHit;
-            damageFeedbackIcon.sprite = critHitFeedbackIconSprite;
+            if (damageFeedbackIcon) damageFeedbackIcon.sprite = critHitFeedbackIconSprite;
         }
         else
         {
             damageFeedbackText.text = (damage).ToString();
             damageFeedbackText.color = GameManager.Instance.GameColors.Damage;
-            damageFeedbackIcon.sprite = hitFeedbackIconSprite;
+            if (damageFeedbackIcon) damageFeedbackIcon.sprite = hitFeedbackIconSprite;
         }
         animator.Play("ShowFeedback");
     }
@@ -70,7 +70,7 @@ public class UnitFlag : UnitInfoElement
     internal void ShowMissFeedback()
     {
         damageFeedbackText.text = "Missed!";
-        damageFeedbackIcon.sprite = missFeedbackIconSprite;
+        if (damageFeedbackIcon) damageFeedbackIcon.sprite = missFeedbackIconSprite;
         animator.Play("ShowFeedback");
     }
 
@@ -98,5 +98,5 @@ public class UnitFlag : UnitInfoElement
 
     public void SetCoopIcon( bool show ) => coopIcon?.gameObject?.SetActive( show );
 
-    internal void SetDownIcon(bool show) => downIcon.gameObject.SetActive(show);
+    internal void SetDownIcon(bool show) => downIcon?.gameObject?.SetActive(show);
 }

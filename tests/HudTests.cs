@@ -135,5 +135,15 @@ public class HudTests
         Assert.Equal(("0/10", "0/10", 0f), (Text(flag, "resolveText"), Text(panel, "resolveText"), ((Image)Inspector.Get(flag, "resolveBar")).fillAmount));
         lilith.AddResolve(4);
         Assert.Equal(("4/10", "4/10"), Shown());
+
+        // A flag without the optional damage and down icons still shows hits, misses and a revive
+        UnitFlag bare = Hero(UNIT_TYPE.TYRONE).GetUnitFlag();
+        Inspector.Set(bare, "damageFeedbackIcon", null);
+        Inspector.Set(bare, "downIcon", null);
+        Hero(UNIT_TYPE.TYRONE).GetHit(12, false);
+        Assert.Equal(("0/12", "12"), (Text(bare, "resolveText"), Text(bare, "damageFeedbackText")));
+        Hero(UNIT_TYPE.TYRONE).GetMissed();
+        Hero(UNIT_TYPE.TYRONE).AddResolve(2);
+        Assert.Equal(("2/12", "Missed!"), (Text(bare, "resolveText"), Text(bare, "damageFeedbackText")));
     }
 }
