@@ -122,9 +122,9 @@ public class IngameHUD : MonoBehaviour
     {
         if (mission)
         {
-            // Compares by description text, so every objective sharing the given description is
+            // Compares by description text, so every entry sharing the given description is
             // destroyed.
-            foreach (Objective co in mission.GetObjectives())
+            foreach (Transform co in objectivesInfo.transform)
             {
                 if (co.GetComponentInChildren<TextMeshProUGUI>().text == objective.Description)
                 {

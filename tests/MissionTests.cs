@@ -329,6 +329,12 @@ public class MissionTests
         squad[3].transform.position = new Vector3(1, 0.5f, 6);
         zone.CheckObjective();
         Assert.True(zone.Fulfilled);
+
+        // A removed objective leaves the HUD's list too
+        Play.Find<Mission>().RemoveObjective(zone);
+        Play.Run("wait 0.1");
+        Assert.Equal(new[] { "Hack the access point", "Destroy the generator", "Reach the relay station", "Take down the enemies" },
+            Hud("objectivesInfo").GetComponentsInChildren<Toggle>().Select(t => t.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
     }
 
     class CountingLine : Dialogue
