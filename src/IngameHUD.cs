@@ -152,6 +152,7 @@ public class IngameHUD : MonoBehaviour
         {
             Destroy(old.gameObject);
         }
+        unitInfoPanelList.Clear();
 
         unitInfoPanelsOwn.SetActive(true);
         unitInfoPanelsOthers.SetActive(false);
@@ -312,9 +313,9 @@ public class IngameHUD : MonoBehaviour
         {
             return;
         }
-        // Rebuilds the bar when it is empty or already belongs to this unit; otherwise the
+        // Rebuilds the bar when it is empty or belongs to another unit; otherwise the
         // existing buttons only refresh availability and cooldown.
-        if (actionBar.transform.childCount == 0 || actionBar.transform.GetChild(0).GetComponent<ActionButton>().IsOwner(unit))
+        if (actionBar.transform.childCount == 0 || !actionBar.transform.GetChild(0).GetComponent<ActionButton>().IsOwner(unit))
         {
             SetActionBar(unit);
         }
