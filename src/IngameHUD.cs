@@ -614,9 +614,9 @@ public class IngameHUD : MonoBehaviour
         {
             return;
         }
-        // Marks the toggle as done regardless of fulfilled; indices follow the objective order in
+        // Sets the toggle to fulfilled; indices follow the objective order in
         // objectivesInfo.
-        toggles[index].isOn = true;
+        toggles[index].isOn = fulfilled;
         toggles[index].interactable = true;
     }
 
@@ -661,7 +661,7 @@ public class IngameHUD : MonoBehaviour
     {
         if (settings != null)
         {
-            settings.gameObject.SetActive(true);
+            settings.gameObject.SetActive(show);
             currentWindow = settings;
     
         }
