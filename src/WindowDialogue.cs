@@ -21,6 +21,7 @@ public class WindowDialogue : Window
         portrait.sprite = portraitSprites.GetPortrait(type);
         message = dialogue;
         dialogueText.text = "";
+        StopAllCoroutines();
         StartCoroutine(TypeText());
     }
 

@@ -186,6 +186,10 @@ public class MissionTests
         Assert.Equal(new Vector3(3, 0, 2), camera.GetBody());
         Assert.False(Hud("actionBar").activeSelf);
         Assert.StartsWith("The relay is just ahead", Play.Find<WindowDialogue>().dialogueText.text);
+        // A new line set up while one is still typing replaces it
+        Play.Find<WindowDialogue>().Setup(UNIT_TYPE.NATHAN, "Moving in.");
+        Play.Run("wait 0.5");
+        Assert.Equal("Moving in.", Play.Find<WindowDialogue>().dialogueText.text);
 
         Play.Run("hold A 2\nwait 2.2");
         Assert.Null(Play.Find<WindowDialogue>());
