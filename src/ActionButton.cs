@@ -60,7 +60,8 @@ public class ActionButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Call this after SetAvailability. It turns the overlay off when there is no cooldown left.
+    /// Call this after SetAvailability. With no cooldown left the overlay stays as SetAvailability
+    /// set it.
     /// </summary>
     public void UpdateCooldownImage()
     {
@@ -77,7 +78,7 @@ public class ActionButton : MonoBehaviour
         }
         else
         {
-            cooldownImage.enabled = false;
+            cooldownImage.enabled = !GetComponent<Button>().interactable;
             cooldownText.enabled = false;
         }
     }
