@@ -393,13 +393,14 @@ public class IngamePlayer : BasePlayer
     }
     private void CheckInputs()
     {
-        // While the chat field has focus no keys are read, so typing doesn't trigger actions.
-        if (!hasControl  || !hasKeyControl || IngameHUD.instance.IsChatFocused)
+        // While the chat field has focus no keys but Cancel are read, so typing doesn't trigger
+        // actions.
+        if (!hasControl  || !hasKeyControl || IngameHUD.instance.IsChatFocused && !Input.GetButtonDown("Cancel"))
         {
             return;
         }
         CheckMouseInput();        
-        if (hasCameraControl)
+        if (hasCameraControl && cameraControls)
         {
             if (cameraControls.IsTopDown())
             {
