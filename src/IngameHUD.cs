@@ -122,9 +122,9 @@ public class IngameHUD : MonoBehaviour
     {
         if (mission)
         {
-            // Compares by description text, so every objective sharing the given description is
+            // Compares by description text, so every entry sharing the given description is
             // destroyed.
-            foreach (Objective co in mission.GetObjectives())
+            foreach (Transform co in objectivesInfo.transform)
             {
                 if (co.GetComponentInChildren<TextMeshProUGUI>().text == objective.Description)
                 {
@@ -152,6 +152,7 @@ public class IngameHUD : MonoBehaviour
         {
             Destroy(old.gameObject);
         }
+        unitInfoPanelList.Clear();
 
         unitInfoPanelsOwn.SetActive(true);
         unitInfoPanelsOthers.SetActive(false);
@@ -312,9 +313,9 @@ public class IngameHUD : MonoBehaviour
         {
             return;
         }
-        // Rebuilds the bar when it is empty or already belongs to this unit; otherwise the
+        // Rebuilds the bar when it is empty or belongs to another unit; otherwise the
         // existing buttons only refresh availability and cooldown.
-        if (actionBar.transform.childCount == 0 || actionBar.transform.GetChild(0).GetComponent<ActionButton>().IsOwner(unit))
+        if (actionBar.transform.childCount == 0 || !actionBar.transform.GetChild(0).GetComponent<ActionButton>().IsOwner(unit))
         {
             SetActionBar(unit);
         }
@@ -613,9 +614,9 @@ public class IngameHUD : MonoBehaviour
         {
             return;
         }
-        // Marks the toggle as done regardless of fulfilled; indices follow the objective order in
+        // Sets the toggle to fulfilled; indices follow the objective order in
         // objectivesInfo.
-        toggles[index].isOn = true;
+        toggles[index].isOn = fulfilled;
         toggles[index].interactable = true;
     }
 
@@ -660,7 +661,7 @@ public class IngameHUD : MonoBehaviour
     {
         if (settings != null)
         {
-            settings.gameObject.SetActive(true);
+            settings.gameObject.SetActive(show);
             currentWindow = settings;
     
         }

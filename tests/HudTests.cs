@@ -21,6 +21,9 @@ public class HudTests
         Assert.True(pages[0].activeSelf);
         Play.Run("ui TutorialNextButton\nkey RightArrow\nkey RightArrow\nkey A\nclick 1");
         Assert.Equal(new[] { 1 }, Enumerable.Range(0, pages.Length).Where(i => pages[i].activeSelf));
+        // Solo, page 8 of 9 is the last one keys and clicks reach
+        Play.Run("key RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nclick\nkey RightArrow");
+        Assert.Equal(new[] { 7 }, Enumerable.Range(0, pages.Length).Where(i => pages[i].activeSelf));
         Play.Run("ui TutorialCloseButton");
         Assert.DoesNotContain(pages, p => p.activeSelf);
         Assert.False(((GameObject)Inspector.Get(tutorial, "controlPanel")).activeSelf);
@@ -132,5 +135,15 @@ public class HudTests
         Assert.Equal(("0/10", "0/10", 0f), (Text(flag, "resolveText"), Text(panel, "resolveText"), ((Image)Inspector.Get(flag, "resolveBar")).fillAmount));
         lilith.AddResolve(4);
         Assert.Equal(("4/10", "4/10"), Shown());
+
+        // A flag without the optional damage and down icons still shows hits, misses and a revive
+        UnitFlag bare = Hero(UNIT_TYPE.TYRONE).GetUnitFlag();
+        Inspector.Set(bare, "damageFeedbackIcon", null);
+        Inspector.Set(bare, "downIcon", null);
+        Hero(UNIT_TYPE.TYRONE).GetHit(12, false);
+        Assert.Equal(("0/12", "12"), (Text(bare, "resolveText"), Text(bare, "damageFeedbackText")));
+        Hero(UNIT_TYPE.TYRONE).GetMissed();
+        Hero(UNIT_TYPE.TYRONE).AddResolve(2);
+        Assert.Equal(("2/12", "Missed!"), (Text(bare, "resolveText"), Text(bare, "damageFeedbackText")));
     }
 }

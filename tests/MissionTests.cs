@@ -186,6 +186,10 @@ public class MissionTests
         Assert.Equal(new Vector3(3, 0, 2), camera.GetBody());
         Assert.False(Hud("actionBar").activeSelf);
         Assert.StartsWith("The relay is just ahead", Play.Find<WindowDialogue>().dialogueText.text);
+        // A new line set up while one is still typing replaces it
+        Play.Find<WindowDialogue>().Setup(UNIT_TYPE.NATHAN, "Moving in.");
+        Play.Run("wait 0.5");
+        Assert.Equal("Moving in.", Play.Find<WindowDialogue>().dialogueText.text);
 
         Play.Run("hold A 2\nwait 2.2");
         Assert.Null(Play.Find<WindowDialogue>());
@@ -329,6 +333,12 @@ public class MissionTests
         squad[3].transform.position = new Vector3(1, 0.5f, 6);
         zone.CheckObjective();
         Assert.True(zone.Fulfilled);
+
+        // A removed objective leaves the HUD's list too
+        Play.Find<Mission>().RemoveObjective(zone);
+        Play.Run("wait 0.1");
+        Assert.Equal(new[] { "Hack the access point", "Destroy the generator", "Reach the relay station", "Take down the enemies" },
+            Hud("objectivesInfo").GetComponentsInChildren<Toggle>().Select(t => t.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
     }
 
     class CountingLine : Dialogue
