@@ -75,7 +75,7 @@ public class Unit : MonoBehaviourPunCallbacks
 
 
     public int owner { get; private set; }
-    [SerializeField] public int id { get; private set; }
+    [field: SerializeField] public int id { get; private set; }
 
     protected HUDUnitElement charPanel;
 

@@ -9,6 +9,7 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
     public sealed class HideInInspector : Attribute { }
