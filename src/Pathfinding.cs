@@ -310,18 +310,6 @@ public class Pathfinding : MonoBehaviour
             {
                 //get the path from start to destination
                 List<Tile> pathToCheck = Pathfinding.GetPath(startCoords, tile.coordinates, range);
-                //add tiles if there is a path found within the movement range
-                if (pathToCheck != null && pathToCheck.Count <= range)
-                {
-                    foreach (Tile tileToCheck in pathToCheck)
-                    {
-                        if (!tilesToMove.Contains(tile))
-                        {
-                            tilesToMove.Add(tile);
-                        }
-                    }
-                }
-
                 //check if the distance to the goal is lower than the movement range
                 if (pathToCheck != null && pathToCheck.Count <= range)
                 {
