@@ -150,15 +150,15 @@ public class BoardHighlighting : MonoBehaviourPunCallbacks
             return;
         }
 
-        List<Tile> sourroundingTiles = Board.GetAllTilesInSquareRange2D(tile.coordinates, 1);
-        sourroundingTiles.Add(tile);
+        List<Tile> surroundingTiles = Board.GetAllTilesInSquareRange2D(tile.coordinates, 1);
+        surroundingTiles.Add(tile);
 
-        foreach (Tile sourTile in sourroundingTiles )
+        foreach (Tile surroundingTile in surroundingTiles )
         {
             // Only tiles the unit can reach get markers.
-            if(reachableTiles.Contains(sourTile))
+            if(reachableTiles.Contains(surroundingTile))
             {
-                List<Tile> neighbourTiles = Board.GetNeighbourTilesCross2D(sourTile.coordinates);
+                List<Tile> neighbourTiles = Board.GetNeighbourTilesCross2D(surroundingTile.coordinates);
 
                 foreach(Tile neighbour in neighbourTiles)
                 {
@@ -166,18 +166,18 @@ public class BoardHighlighting : MonoBehaviourPunCallbacks
                     // that is higher by more than 0 and less than 2 gives low cover. For example,
                     // at height 2 a neighbour at 4 is high and one at 3 is low. Level or lower
                     // neighbours give none.
-                    if (neighbour != sourTile && neighbour.Height - sourTile.Height > 1)
+                    if (neighbour != surroundingTile && neighbour.Height - surroundingTile.Height > 1)
                     {
-                        sourTile.SetCoverEffect(vfxContainerTile.HighCoverVFX, col, neighbour);
+                        surroundingTile.SetCoverEffect(vfxContainerTile.HighCoverVFX, col, neighbour);
                         // A tile can be added once per covering neighbour; a reset just hides it
                         // again for each entry.
-                        highlightedTiles.Add(sourTile);
+                        highlightedTiles.Add(surroundingTile);
                     }
-                    else if(neighbour != sourTile && (neighbour.Height - sourTile.Height > 0 && neighbour.Height - sourTile.Height < 2 ))
+                    else if(neighbour != surroundingTile && (neighbour.Height - surroundingTile.Height > 0 && neighbour.Height - surroundingTile.Height < 2 ))
                     {
                         // low cover
-                        sourTile.SetCoverEffect(vfxContainerTile.LowCoverVFX, col, neighbour);
-                        highlightedTiles.Add(sourTile);
+                        surroundingTile.SetCoverEffect(vfxContainerTile.LowCoverVFX, col, neighbour);
+                        highlightedTiles.Add(surroundingTile);
                     }
                 }
             }

@@ -29,9 +29,9 @@ public class Enemy : Unit
     {
         get { return isMoving; }
     }
-    public void SetMoving(bool acting)
+    public void SetMoving(bool moving)
     {
-        this.isMoving  = acting;
+        this.isMoving  = moving;
     }
     /// <summary>
     /// Retries every half second until the board highlighting and game manager singletons exist.

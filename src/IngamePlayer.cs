@@ -264,16 +264,16 @@ public class IngamePlayer : BasePlayer
             return;
         }
         List<Unit> unitList = UnitManager.instance.GetAllUnitsOfPlayer(playerNumber);
-        bool hasCheckedInThisTurn = false;
+        bool hasActiveUnit = false;
         foreach(Unit u in unitList)
         {
             if(u.IsTurnActive)
             {
-                hasCheckedInThisTurn = true;
+                hasActiveUnit = true;
             }
         }
         // Cycling only runs if at least one own unit is still turn-active.
-        if (!hasCheckedInThisTurn)
+        if (!hasActiveUnit)
         {
             return;
         }

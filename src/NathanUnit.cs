@@ -42,12 +42,12 @@ public class NathanUnit : Unit
         if (tile == null)
             return false;
 
-        Vector3 ownUnitTransform = aric.transform.position + Vector3.up;
-        Vector3 targetUnitTransform = tile.transform.position + Vector3.up;
+        Vector3 aricPosition = aric.transform.position + Vector3.up;
+        Vector3 tilePosition = tile.transform.position + Vector3.up;
 
         RaycastHit hit = new RaycastHit();
 
-        if (Physics.Linecast(ownUnitTransform, targetUnitTransform, out hit, environmentMask, QueryTriggerInteraction.Collide) && hit.collider != null && hit.collider.gameObject != null && tile.gameObject != hit.collider.gameObject)
+        if (Physics.Linecast(aricPosition, tilePosition, out hit, environmentMask, QueryTriggerInteraction.Collide) && hit.collider != null && hit.collider.gameObject != null && tile.gameObject != hit.collider.gameObject)
         {
             if (tile.Height - tile.BaseHeight != 1)
                 visibility = false;

@@ -28,21 +28,21 @@ public class Pathfinding : MonoBehaviour
             if (targetLift == null) return null;
 
 
-            List<Tile> uptWay = Pathfinding.GetAStarPath(startTile, targetLift, moveRange);
+            List<Tile> upWay = Pathfinding.GetAStarPath(startTile, targetLift, moveRange);
 
 
             //no way up found; an empty way means the unit already stands on the lift
-            if (uptWay == null) { return null; }
+            if (upWay == null) { return null; }
             // The tile one step up in the third coordinate is where the unit comes out of the
             // lift. It is added to the first leg by hand, and the second leg starts from it, so it
             // appears only once in the joined route.
             Tile targetAfterLift = Board.GetTileAtCoordinate(targetLift.coordinates[0], targetLift.coordinates[1], targetLift.coordinates[2] + 1);
 
-            uptWay.Add(targetAfterLift);
+            upWay.Add(targetAfterLift);
 
             // Each leg gets the full moveRange, so a two-level route can be longer than moveRange.
             List<Tile> way = GetAStarPath(targetAfterLift, targetTile, moveRange);
-            return Pathfinding.StickPathTogether(uptWay, way);
+            return Pathfinding.StickPathTogether(upWay, way);
         }
         // start tile is higher than target tile
         else if (startTile.Height == targetTile.Height + 4)
@@ -136,7 +136,7 @@ public class Pathfinding : MonoBehaviour
 
         // The tile stored here is the drop tile returned for each position, not the scanned
         // position itself.
-        List<Tile> possibleLiftTiles = new List<Tile>();
+        List<Tile> possibleDropTiles = new List<Tile>();
 
         for (int i = 1; i <= range; i++)
         {
@@ -146,12 +146,12 @@ public class Pathfinding : MonoBehaviour
             {
                 if (Board.IsTileValidDrop(tile.coordinates))
                 {
-                    possibleLiftTiles.Add(Board.GetValidDropTile(tile.coordinates));
+                    possibleDropTiles.Add(Board.GetValidDropTile(tile.coordinates));
                 }
             }
         }
 
-        return GetNearestTile(startTile, possibleLiftTiles);
+        return GetNearestTile(startTile, possibleDropTiles);
     }
 
     private static Tile GetNearestTile(Tile startTile, List<Tile> tilesToCheck)
@@ -247,12 +247,12 @@ public class Pathfinding : MonoBehaviour
     /// Returns null if either part is null or empty. Otherwise the parts are copied one after the
     /// other in order.
     /// </summary>
-    public static List<Tile> StickPathTogether(List<Tile> firstPart, List<Tile> secoundPart)
+    public static List<Tile> StickPathTogether(List<Tile> firstPart, List<Tile> secondPart)
     {
-        if (firstPart == null || firstPart.Count <= 0 || secoundPart == null || secoundPart.Count <= 0) { return null; }
+        if (firstPart == null || firstPart.Count <= 0 || secondPart == null || secondPart.Count <= 0) { return null; }
         List<Tile> completePath = new List<Tile>();
         foreach (Tile tile in firstPart) { completePath.Add(tile); }
-        foreach (Tile tile in secoundPart) { completePath.Add(tile); }
+        foreach (Tile tile in secondPart) { completePath.Add(tile); }
 
         return completePath;
     }

@@ -27,7 +27,7 @@ public class StatusEffect : ScriptableObject
     private int weaponRangeChange;
     [SerializeField]
     private int critChanceChange;
-    public int CritModifier { get { return critChanceChange; } }
+    public int CritChanceChange { get { return critChanceChange; } }
     [SerializeField]
     private float critDamageChange;
 

@@ -887,10 +887,10 @@ public class Unit : MonoBehaviourPunCallbacks
         if (targetUnit == null)
             return false;
 
-        RaycastHit c;
+        RaycastHit hit;
         // Environment geometry between the shooter and the target blocks a flank outright.
-        if (Physics.Linecast(Board.GetTileAtCoordinate(ownCoords).transform.position + new Vector3(0, 1.5f, 0), targetUnit.transform.position + new Vector3(0, 1.5f, 0), out c, environmentMask, QueryTriggerInteraction.Ignore)) {
-            if (c.collider != null && c.collider.gameObject != null && c.collider.gameObject.GetComponent<Environment>())
+        if (Physics.Linecast(Board.GetTileAtCoordinate(ownCoords).transform.position + new Vector3(0, 1.5f, 0), targetUnit.transform.position + new Vector3(0, 1.5f, 0), out hit, environmentMask, QueryTriggerInteraction.Ignore)) {
+            if (hit.collider != null && hit.collider.gameObject != null && hit.collider.gameObject.GetComponent<Environment>())
                 return false;
         }
         
@@ -1215,10 +1215,10 @@ public class Unit : MonoBehaviourPunCallbacks
 
         Vector3 start = this.gameObject.transform.position + Vector3.up;
         Vector3 end = tile.transform.position + Vector3.up;
-        RaycastHit c;
+        RaycastHit hit;
         
-        if (Physics.Linecast(start, end, out c, environmentMask, QueryTriggerInteraction.Ignore)) {
-            if (c.collider != null && c.collider.gameObject != null && tile.gameObject != c.collider.gameObject) {
+        if (Physics.Linecast(start, end, out hit, environmentMask, QueryTriggerInteraction.Ignore)) {
+            if (hit.collider != null && hit.collider.gameObject != null && tile.gameObject != hit.collider.gameObject) {
                 // Set high obstruction check to false when sight is obstructable by higher sight, used for changes in height level
                 if (tile.Height - tile.BaseHeight != 1)    
                     visibleTile = false;
@@ -1233,13 +1233,13 @@ public class Unit : MonoBehaviourPunCallbacks
         
         Vector3 start = ownTile.transform.position + new Vector3(0, pathOffsetY, 0) + Vector3.up;
         Vector3 end = unit.transform.position + Vector3.up;
-        RaycastHit c;
+        RaycastHit hit;
 
-        if (Physics.Linecast(start, end, out c, environmentMask, QueryTriggerInteraction.Ignore)) {
-            if (c.collider != null && c.collider.gameObject != null && c.collider.gameObject.GetComponent<Environment>()) {
+        if (Physics.Linecast(start, end, out hit, environmentMask, QueryTriggerInteraction.Ignore)) {
+            if (hit.collider != null && hit.collider.gameObject != null && hit.collider.gameObject.GetComponent<Environment>()) {
                 // Cover stops an attack only if it rises at least 3 above either unit's tile
                 // height. Lower obstacles still allow the shot.
-                if (c.collider.gameObject.GetComponent<Environment>().height >= otherTile.Height + 3 || c.collider.gameObject.GetComponent<Environment>().height >= Board.GetTileAtCoordinate(coords).Height + 3)     // Check if raycast  is still above opponents VISUAL height
+                if (hit.collider.gameObject.GetComponent<Environment>().height >= otherTile.Height + 3 || hit.collider.gameObject.GetComponent<Environment>().height >= Board.GetTileAtCoordinate(coords).Height + 3)     // Check if raycast  is still above opponents VISUAL height
                     return false;
             }
         }
@@ -1618,17 +1618,17 @@ public class Unit : MonoBehaviourPunCallbacks
                                 comboDamageBonus,
                                 attributes.weaponDamageMax - weaponDamageMax,
                                 0,
-                                GetCritModifier(),
+                                GetCritChanceBonus(),
                                 flankingCritBonus);
     }
-    private int GetCritModifier() {
-        int critMod = 0;
+    private int GetCritChanceBonus() {
+        int critChanceBonus = 0;
 
         foreach (StatusEffect effect in effects) {
-            critMod += effect.CritModifier;
+            critChanceBonus += effect.CritChanceChange;
         }
 
-        return critMod;
+        return critChanceBonus;
     }
     public void SetEffect(StatusEffect effect) {
         if (effects == null)

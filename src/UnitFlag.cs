@@ -87,12 +87,12 @@ public class UnitFlag : UnitInfoElement
 
         foreach( StatusEffect effect in unit.Effects )
         {
-            GameObject sect = Instantiate( statusEffectPrefab, statusEffectBar.gameObject.transform );
+            GameObject effectObj = Instantiate( statusEffectPrefab, statusEffectBar.gameObject.transform );
 
             // Each icon is forced to a 0.33 by 0.33 size to fit the world-space bar.
-            sect.GetComponent<RectTransform>().sizeDelta = new Vector2( 0.33f, 0.33f );
-            sect.GetComponentInChildren<Image>(true).sprite = effect.Sprite;
-            sect.GetComponent<Tooltip>().Setup( effect.EffectName, effect.Description );
+            effectObj.GetComponent<RectTransform>().sizeDelta = new Vector2( 0.33f, 0.33f );
+            effectObj.GetComponentInChildren<Image>(true).sprite = effect.Sprite;
+            effectObj.GetComponent<Tooltip>().Setup( effect.EffectName, effect.Description );
         }
     }
 

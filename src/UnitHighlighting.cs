@@ -61,11 +61,11 @@ public class UnitHighlighting : MonoBehaviourPunCallbacks {
         unit.PlayVocal(VOCAL_CUE.GATING);
         unit.SetLookRotation(new Vector2(targetX, targetZ));
         // This effect gets no TimedDestruct, unlike the buff effects below.
-        GameObject dShota = Instantiate(this.unitVFX.DisruptiveShot);
-        dShota.transform.position = unit.transform.position;
+        GameObject disruptiveShot = Instantiate(this.unitVFX.DisruptiveShot);
+        disruptiveShot.transform.position = unit.transform.position;
         // The target keeps the unit's own height, so the effect turns only around the vertical
         // axis.
-        dShota.transform.LookAt(new Vector3(targetX, unit.transform.position.y, targetZ));
+        disruptiveShot.transform.LookAt(new Vector3(targetX, unit.transform.position.y, targetZ));
     }
 
     public static void SetDisruptiveShot(UnitPackage unitpck, float targetX, float targetZ) {

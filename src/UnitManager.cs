@@ -744,8 +744,8 @@ public class UnitManager : MonoBehaviourPunCallbacks, IPunObservable
         }
         unit.PlayVocal(VOCAL_CUE.GATING);
         tile.ShowAndEnable();
-        Environment tilePrefab = Instantiate(unit.GetComponent<LilithUnit>().bridgeTilePrefab, tile.transform.position, Quaternion.identity);
-        tile.environment = tilePrefab;
+        Environment bridgeTile = Instantiate(unit.GetComponent<LilithUnit>().bridgeTilePrefab, tile.transform.position, Quaternion.identity);
+        tile.environment = bridgeTile;
         tile.Height = tile.BaseHeight;
     }
 
