@@ -240,7 +240,6 @@ public class AttackAbility : CustomAbility, IAbility
         }
 
 
-        Unit tempUnit = targetUnit;
         ownUnit.isWaitingForInput = true;
         ownUnit.SetCurrentTarget(targetUnit);
  
@@ -248,13 +247,13 @@ public class AttackAbility : CustomAbility, IAbility
         if (GameManager.isLocalPlayer(ownUnit.owner))
         {
 
-            UnitManager.instance.SetTargetRelayed(ownUnit, tempUnit, 1);
+            UnitManager.instance.SetTargetRelayed(ownUnit, targetUnit, 1);
 
             ownUnit.TakeAim(targetUnit);
 
             CameraController.instance.SwitchToUnitCam(ownUnit.type, targetUnit.transform, !ownUnit.CheckTileVisibility(Board.GetTileAtCoordinate(targetUnit.coords)));
 
-            p.focusedTile = Board.GetTileAtCoordinate(tempUnit.coords);
+            p.focusedTile = Board.GetTileAtCoordinate(targetUnit.coords);
 
             SetTargetCross(ownUnit.transform.position, targetUnit.transform.position + Vector3.up, ownUnit.GetTargetHitChance(targetUnit));
         }

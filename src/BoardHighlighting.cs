@@ -705,12 +705,12 @@ public class BoardHighlighting : MonoBehaviourPunCallbacks
         coverTileHoverEffect.transform.position = tile.transform.position;
         // Lifts the effect half a unit along its own up axis.
         coverTileHoverEffect.transform.Translate(0, 0.5f, 0);
-        coverTileHoverEffect.gameObject.SetActive(true);
+        coverTileHoverEffect.SetActive(true);
     }
 
     [PunRPC]
     internal void RpcResetCoverPreview()
     {
-        coverTileHoverEffect?.gameObject?.SetActive(false);
+        coverTileHoverEffect?.SetActive(false);
     }
 }

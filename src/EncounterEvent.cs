@@ -10,7 +10,6 @@ public class EncounterEvent : LevelEvent
         hideHUD = true;
         panBack = true;
         cameraPan = true;
-        panBack = true;
         panToPosition = this.transform.position;
     }
     public override void TriggerEvent()

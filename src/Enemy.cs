@@ -49,12 +49,10 @@ public class Enemy : Unit
     public void Init()
     {
         //set unit on start at board position
-        Transform myTransform = GetComponent<Transform>().transform;
-
         // World height is rounded up and bucketed into a board level before registering the start
         // tile.
-        int height = TranslateHeight((int)Mathf.Ceil(myTransform.position.y));
-        int[] startCoords = { (int)myTransform.position.x, (int)myTransform.position.z, height };
+        int height = TranslateHeight((int)Mathf.Ceil(transform.position.y));
+        int[] startCoords = { (int)transform.position.x, (int)transform.position.z, height };
 
         turnStartPos = startCoords;
         Board.GetTileAtCoordinate(startCoords).unit = this;

@@ -167,7 +167,7 @@ public class Environment : MonoBehaviour
         if (destroyedEnvironmentPrefab != null)
         {
             // Rubble is parented to this object's parent so it outlives the destroyed object.
-            Instantiate(destroyedEnvironmentPrefab, transform.position, Quaternion.identity, transform.parent.transform);
+            Instantiate(destroyedEnvironmentPrefab, transform.position, Quaternion.identity, transform.parent);
         }
     }
 }

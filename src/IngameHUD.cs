@@ -489,8 +489,7 @@ public class IngameHUD : MonoBehaviour
         // Only one window is tracked; opening is skipped while any window is current.
         if (show && currentWindow == null)
         {
-            Window win = Instantiate(escapeMenu, transform);
-            currentWindow = win;
+            currentWindow = Instantiate(escapeMenu, transform);
             player.LockControls(true);
         }
         else if (currentWindow.type == WINDOW_TYPE.ESCAPEMENU)

@@ -45,7 +45,7 @@ public class NathanUnit : Unit
         Vector3 aricPosition = aric.transform.position + Vector3.up;
         Vector3 tilePosition = tile.transform.position + Vector3.up;
 
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
 
         if (Physics.Linecast(aricPosition, tilePosition, out hit, environmentMask, QueryTriggerInteraction.Collide) && hit.collider != null && hit.collider.gameObject != null && tile.gameObject != hit.collider.gameObject)
         {

@@ -10,7 +10,7 @@ public class Projectile : MonoBehaviour
 
     public void Setup(Vector3 targetPos, Unit owner)
     {
-        this.targetPos = new Vector3(targetPos.x, targetPos.y, targetPos.z);
+        this.targetPos = targetPos;
         this.owner = owner;
         flying = true;
         // The projectile expires after six seconds even if still flying.

@@ -357,13 +357,12 @@ public class SettingsMenu : Window
     }
     public void SetTextureQuality(bool option)
     {
-        bool enable = true;
         if (option == false)
         {
             settings.anisotropicFiltering = false;
             QualitySettings.anisotropicFiltering = AnisotropicFiltering.Disable;
         }
-        else if (option == enable)
+        else if (option)
         {
             settings.anisotropicFiltering = true;
             QualitySettings.anisotropicFiltering = AnisotropicFiltering.Enable;

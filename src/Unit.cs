@@ -514,7 +514,7 @@ public class Unit : MonoBehaviourPunCallbacks
         if (currentTarget?.GetComboUnits() != null && currentTarget?.GetComboUnits().Count > 0) {
             // The firing attacker leaves the queue, so Peek returns the next member when the
             // attack ends.
-            currentTarget.comboUnits.Dequeue();;
+            currentTarget.comboUnits.Dequeue();
         }
 
         lastActiveAbility = 0;

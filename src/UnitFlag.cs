@@ -51,13 +51,13 @@ public class UnitFlag : UnitInfoElement
         {
             // A crit is marked by a trailing exclamation mark and its own colour, for example 12
             // becomes "12!".
-            damageFeedbackText.text = (damage).ToString() + "!";
+            damageFeedbackText.text = damage.ToString() + "!";
             damageFeedbackText.color = GameManager.Instance.GameColors.CriticalHit;
             if (damageFeedbackIcon) damageFeedbackIcon.sprite = critHitFeedbackIconSprite;
         }
         else
         {
-            damageFeedbackText.text = (damage).ToString();
+            damageFeedbackText.text = damage.ToString();
             damageFeedbackText.color = GameManager.Instance.GameColors.Damage;
             if (damageFeedbackIcon) damageFeedbackIcon.sprite = hitFeedbackIconSprite;
         }
