@@ -172,11 +172,10 @@ public class LevelEvent : MonoBehaviour
 
         if(skipIndicatorProgress != null)
         {
-            // The 1.7 second hold here is hardcoded and independent of timeToTriggerSkip.
-            skipIndicatorProgress.fillAmount = triggerTimePressed / 1.7f;
+            skipIndicatorProgress.fillAmount = triggerTimePressed / timeToTriggerSkip;
         }
 
-        if(triggerTimePressed >= 1.7f)
+        if(triggerTimePressed >= timeToTriggerSkip)
         {
             StopAllCoroutines();
             CancelEvent();

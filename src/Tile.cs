@@ -8,8 +8,8 @@ using UnityEngine;
 [RequireComponent(typeof(BoxCollider))]
 public class Tile : MonoBehaviour
 {
-    // Seen tiles move to this layer or above; Unit.CheckVisibility tests layer >= 13.
-    private const int visibleLayer = 13;
+    // Seen tiles move to this layer or above; Unit.CheckVisibility tests for it.
+    public const int visibleLayer = 13;
 
     public int[] coordinates;
     public Unit unit;

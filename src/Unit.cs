@@ -945,9 +945,9 @@ public class Unit : MonoBehaviourPunCallbacks
         if (currentTarget.comboStack > 1)
             toCrit += comboCritBonus * (currentTarget.comboStack - 1);
 
-        // Flanking from the current tile adds 20 crit.
+        // Flanking from the current tile adds the flanking crit bonus.
         if (GetTargetFlanked(currentTarget, coords))
-            toCrit += 20;
+            toCrit += flankingCritBonus;
         
         return toCrit;
     }
@@ -1167,7 +1167,7 @@ public class Unit : MonoBehaviourPunCallbacks
         // Reset Sight
         foreach(Tile tile in Board.GetTilesInCrossRange3D(coords, visionRange)) {
             // Check if you discovered an ambushing enemy
-            if (tile.gameObject.layer >= 13 && EngageEnemy(tile))
+            if (tile.gameObject.layer >= Tile.visibleLayer && EngageEnemy(tile))
                 enemyHasLOS = true;
 
             if (CheckTileVisibility(tile)) {
