@@ -699,7 +699,7 @@ public class IngameHUD : MonoBehaviour
     }
 
     /// <summary>
-    /// Обеспечивает визуальное ключевое название и описание предметов
+    /// Shows the name and description of the hovered item.
     /// </summary>
     public void ShowToolTip()
     {
@@ -715,7 +715,7 @@ public class IngameHUD : MonoBehaviour
     }
 
     /// <summary>
-    /// Обеспечивает подсказку для отображения на экране, если обнаружено, что она не полностью видна
+    /// Keeps the tooltip on screen when it would not be fully visible.
     /// </summary>
     /// <param name="toolTip"></param>
     private void PositionToolTip(GameObject toolTip)
@@ -750,7 +750,7 @@ public class IngameHUD : MonoBehaviour
     }
 
     /// <summary>
-    /// Прячет подсказку
+    /// Hides the tooltip.
     /// </summary>
     public void HideToolTip()
     {
