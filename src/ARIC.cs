@@ -44,24 +44,24 @@ public class ARIC : MonoBehaviour
             nathan = GameObject.FindGameObjectWithTag("Prof").transform;
         }
 
-        Vector3 mTargetPosition = Vector3.zero;
+        Vector3 targetPosition = Vector3.zero;
         if (this.isHacking) {
             // Hovers 1.5 up and 0.5 behind the target in its local space.
-            mTargetPosition = this.hackTarget.transform.TransformPoint(new Vector3(0.0f, 1.5f, -0.5f));
+            targetPosition = this.hackTarget.transform.TransformPoint(new Vector3(0.0f, 1.5f, -0.5f));
             transform.LookAt(this.hackTarget.transform.position);
 
         }
         else if (this.isScouting) {
-            mTargetPosition = this.scoutTarget.TransformPoint(new Vector3(0.0f, 1.5f, -0.5f));
+            targetPosition = this.scoutTarget.TransformPoint(new Vector3(0.0f, 1.5f, -0.5f));
         }
         else if(this.onNathan){
-            mTargetPosition = nathan.TransformPoint(targetOffset);
+            targetPosition = nathan.TransformPoint(targetOffset);
             transform.rotation = Quaternion.Lerp(transform.rotation, nathan.rotation, Time.deltaTime * rotationSpeed);
         }
 
         // Hacking takes priority over scouting, and scouting over following.
         if (this.isHacking || this.isScouting || this.onNathan) {
-            transform.position = Vector3.SmoothDamp(transform.position, mTargetPosition, ref velocity, smoothTime, maxSpeed);
+            transform.position = Vector3.SmoothDamp(transform.position, targetPosition, ref velocity, smoothTime, maxSpeed);
         }
 
         // Within 1.6 units the hack starts; isHacking is cleared inside, so it fires once.

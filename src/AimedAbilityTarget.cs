@@ -62,8 +62,8 @@ public class AimedAbilityTarget : MonoBehaviour {
         if (environmentHighlights) {
             if(tile.environment != null) {
                 if (!tile.environment.isFloor) {
-                    Renderer[] mRenders = tile.environment.GetComponentsInChildren<Renderer>();
-                    foreach (var m in mRenders) {
+                    Renderer[] renderers = tile.environment.GetComponentsInChildren<Renderer>();
+                    foreach (var m in renderers) {
                         m.material.SetColor("_HighlightColor", Color.red);
                     }
                 }
@@ -79,8 +79,8 @@ public class AimedAbilityTarget : MonoBehaviour {
         if (environmentHighlights) {
             if (tile.environment != null) {
                 if (!tile.environment.isFloor) {
-                    Renderer[] mRenders = tile.environment.GetComponentsInChildren<Renderer>();
-                    foreach (var m in mRenders) {
+                    Renderer[] renderers = tile.environment.GetComponentsInChildren<Renderer>();
+                    foreach (var m in renderers) {
                         m.material.SetColor("_HighlightColor", Color.black);
                     }
                 }

@@ -284,11 +284,11 @@ public class IngamePlayer : BasePlayer
         {
             id = -1;
         }
-        Unit u2 = unitList[id + 1];
-        if (u2.IsTurnActive)
+        Unit nextUnit = unitList[id + 1];
+        if (nextUnit.IsTurnActive)
         {
             DeselectAllOwnUnits();
-            SelectUnit(u2);
+            SelectUnit(nextUnit);
         }
         else
         {
