@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Board and Pathfinding rules on a 6 x 6 board with two levels: a platform at x 4..5 on level 1
@@ -42,7 +43,6 @@ public class BoardTests
         return piece;
     }
 
-    static Tile At(int x, int y, int level) => Board.GetTileAtCoordinate(x, y, level);
 
     static string Names(IEnumerable<Tile> tiles) =>
         tiles == null ? "none" : string.Join(" ", tiles.Select(t => string.Join(",", t.coordinates)));

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class CombatTests
 {
@@ -12,9 +13,7 @@ public class CombatTests
         wait 8
         ui TutorialCloseButton";
 
-    static Unit Hero(UNIT_TYPE type) => UnitManager.instance.GetAllPlayerUnits().First(u => u.type == type);
     static Unit Foe(string name) => UnitManager.instance.GetAllEnemyUnits().First(u => u.name == name);
-    static Tile At(int x, int y, int level = 0) => Board.GetTileAtCoordinate(x, y, level);
     static int Icons(Unit unit) => ((Transform)Inspector.Get(unit.GetUnitFlag(), "statusEffectBar")).childCount;
 
     static void Place(Unit unit, int x, int y, int level = 0)

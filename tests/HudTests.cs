@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class HudTests
 {
-    static Unit Hero(UNIT_TYPE type) => UnitManager.instance.GetAllPlayerUnits().First(u => u.type == type);
     static string Text(Object owner, string field) => ((TextMeshProUGUI)Inspector.Get(owner, field)).text;
 
     [Fact]

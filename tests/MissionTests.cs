@@ -4,13 +4,12 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>The mission's jobs 5, 6, 7, 11, 12, 13, 20 on the start program's map; turn, enemy, objective and event rules.</summary>
 public class MissionTests
 {
-    static Unit Hero(UNIT_TYPE type) => UnitManager.instance.GetUnitOfType(type);
     static Enemy Foe(string name) => GameObject.Find(name).GetComponent<Enemy>();
-    static Tile At(int x, int y, int level = 0) => Board.GetTileAtCoordinate(x, y, level);
     static string C(Unit unit) => string.Join(",", unit.coords);
     static IngamePlayer Me => GameManager.GetLocalPlayerInstance();
     static GameObject Hud(string field) => (GameObject)Inspector.Get(IngameHUD.instance, field);

@@ -62,4 +62,8 @@ public static class Play
     }
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    public static Tile At(int x, int y, int level = 0) => Board.GetTileAtCoordinate(x, y, level);
+
+    public static Unit Hero(UNIT_TYPE type) => UnitManager.instance.GetUnitOfType(type);
 }
